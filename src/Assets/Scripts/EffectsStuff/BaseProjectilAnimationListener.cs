@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BaseProjectilAnimationListener : MonoBehaviour
+{
+	public BaseProjectilAnimationListener()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using DB;
+
+/// <summary>
+/// 场景环境音乐
+/// </summary>
+public class SceneEdit_BGM : MonoBehaviour 
+{
+	public string[] randomBGM;
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RoleSoundManager : MonoBehaviour {
+    public string roleHitSFX;
+    public string roleDieSFX;
+}

@@ -1,0 +1,25 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SelfUnactive : MonoBehaviour
+{
+
+ 
+	public float selfdestruct_in = 4f;
+
+	 
+	void OnEnable()
+	{
+
+		StartCoroutine(DestroyDelay());
+	}
+
+	 
+	IEnumerator DestroyDelay()
+	{
+		yield return new WaitForSeconds(selfdestruct_in);
+
+		gameObject.SetActive(false);
+	}
+}
