@@ -34,9 +34,11 @@ public static class Program
 	}
 
 	// The scene and the kit fill their references: the UI panels and their parts, the kit's combat field info and
-	// camera, and a role model's manager and the parts it measures, are named for the blank-scene wiring.
+	// camera, and a role model's manager and the parts it measures, are named for the blank-scene wiring; the scene file
+	// (Resources/FirstScene.scene) gives the parts and values the code looks into.
 	public static void WireSceneParts()
 	{
+		StandInScene.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "FirstScene.scene"));
 		StandInScene.Wire(typeof(Program).Assembly.GetTypes()
 			.Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.StartsWith("UI"))
 			.ToArray());

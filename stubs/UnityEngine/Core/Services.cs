@@ -155,8 +155,8 @@ namespace UnityEngine
 	}
 
 	// Resources: the game's Resources folder (setting "Resources.Folder", default "Resources" beside the executable).
-	// A prefab is a text file "<path>.prefab" listing, a line each, the components on it ("Type" or "child/path: Type");
-	// a text asset is "<path>.txt" or "<path>.bytes". Any other asset is a blank object of the asked type, and a prefab
+	// A prefab is a text file "<path>.prefab" listing, a line each, the components on it ("Type" or "child/path: Type")
+	// and the values set on them ("Type.field = value", a reference given as a part's path); a text asset is "<path>.txt" or "<path>.bytes". Any other asset is a blank object of the asked type, and a prefab
 	// with no file is a blank GameObject.
 	public static class Resources
 	{
@@ -209,6 +209,7 @@ namespace UnityEngine
 		{
 			GameObject root = new GameObject(Path.GetFileName(path), true) { isAsset = true };
 			if (!File.Exists(file)) return root;
+			List<KeyValuePair<GameObject, string>> links = new List<KeyValuePair<GameObject, string>>();
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
@@ -230,7 +231,18 @@ namespace UnityEngine
 					}
 					line = line.Substring(colon + 1).Trim();
 				}
-				if (line.Length > 0) target.AddComponentSilently(FindType(line));
+				if (line.Contains("=")) links.Add(new KeyValuePair<GameObject, string>(target, line));
+				else if (line.Length > 0) target.AddComponentSilently(FindType(line));
+			}
+			// "Type.field = value": a value set on the prefab's component, a reference given as the path of the part it
+			// names ("." for the prefab itself).
+			foreach (KeyValuePair<GameObject, string> link in links)
+			{
+				int eq = link.Value.IndexOf('='), dot = link.Value.IndexOf('.');
+				Component c = link.Key.GetComponent(link.Value.Substring(0, dot).Trim());
+				string field = link.Value.Substring(dot + 1, eq - dot - 1).Trim();
+				StandInScene.SetValue(c, SerializedMembers.SerializedFields(c.GetType()).First(f => f.Name == field), link.Value.Substring(eq + 1).Trim(),
+					p => p == "." ? root : root.transform.Find(p).gameObject);
 			}
 			return root;
 		}

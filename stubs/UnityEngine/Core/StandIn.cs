@@ -41,27 +41,47 @@ namespace UnityEngine
 	}
 
 	// Where Unity would fill a component's serialized references from the scene, the stand-in fills each such field
-	// still null with a blank object of the declared type, as a child: for Unity's own types and the component types
-	// the start names.
+	// still null with a part of its own, named as the field: for Unity's own types and the component types the start
+	// names. The scene file ("path: Type", "path:", "path: Type.field = value" lines, as in the prefab files) gives the
+	// parts the code looks into: their components, named children, a list's items ("field[0]" ...) and values set in the
+	// scene. Two fields share a part only where the file links one to the other. A field whose name holds "Prefab" is a
+	// part the code only copies: an asset, not an object of the scene.
 	public static class StandInScene
 	{
 		static readonly HashSet<Type> wiredTypes = new HashSet<Type>();
+		static readonly List<KeyValuePair<string, string>> sceneLines = new List<KeyValuePair<string, string>>();
+		// Where an asset part made for a prefab field stands in the scene file (it has no parent in the scene).
+		static readonly Dictionary<GameObject, string> assetPaths = new Dictionary<GameObject, string>();
 
 		public static void Wire(params Type[] componentTypes) { foreach (Type t in componentTypes) wiredTypes.Add(t); }
+
+		public static void Load(string sceneFile)
+		{
+			sceneLines.Clear();
+			foreach (string raw in File.ReadAllLines(sceneFile))
+			{
+				string line = raw.Trim();
+				int colon = line.IndexOf(':');
+				if (line.Length == 0 || line.StartsWith("#") || colon < 0) continue;
+				sceneLines.Add(new KeyValuePair<string, string>(line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim()));
+			}
+		}
 
 		static bool IsWired(Type t) { return wiredTypes.Any(w => w.IsAssignableFrom(t)); }
 
 		static bool IsUnityType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine") && typeof(Object).IsAssignableFrom(t); }
 
-		// While a wired object's blank parts are made, their Awake and OnEnable wait: as when Unity loads a scene, every
+		static bool IsPart(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+		// While a wired object's parts are made, their Awake and OnEnable wait: as when Unity loads a scene, every
 		// reference is filled before the first Awake, and the objects then wake parent first.
 		internal static int loading;
 
 		internal static bool WireFields(Component c) { return WireFields(c, null); }
 
-		// prefab: the copy of a prefab asset that c belongs to. A prefab's references point into the prefab itself, as
-		// in Unity: a field still null is linked to the prefab's own part of its type (the one on the object named as the
-		// field, if any), and a blank made for it is the prefab's own, never an object of the scene.
+		// prefab: the root of the prefab (or prefab copy) that c belongs to. A prefab's references point into the prefab
+		// itself, as in Unity: a field still null is linked to the prefab's own part named as the field, and a part made
+		// for it is the prefab's own, never an object of the scene.
 		internal static bool WireFields(Component c, GameObject prefab)
 		{
 			if (!IsWired(c.GetType())) return false;
@@ -71,74 +91,152 @@ namespace UnityEngine
 			return true;
 		}
 
-		static Object PrefabPart(GameObject prefab, string name, Type t)
+		static string PathOf(GameObject go)
 		{
-			List<GameObject> objects = prefab.GetComponentsInChildren<Transform>(true).Select(x => x.gameObject).ToList();
-			if (t == typeof(GameObject)) return objects.FirstOrDefault(g => g.name == name);
-			if (!typeof(Component).IsAssignableFrom(t)) return null;
-			Component part = objects.Where(g => g.name == name).Select(g => g.GetComponent(t)).FirstOrDefault(x => x != null);
-			if (part != null || typeof(Transform).IsAssignableFrom(t)) return part;
-			return objects.Select(g => g.GetComponent(t)).FirstOrDefault(x => x != null);
+			if (assetPaths.TryGetValue(go, out string path)) return path;
+			Transform parent = go.transform.parent;
+			return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;
+		}
+
+		static string SceneValue(string path, Type type, string field)
+		{
+			foreach (KeyValuePair<string, string> line in sceneLines)
+			{
+				int eq = line.Value.IndexOf('=');
+				if (line.Key == path && eq > 0 && line.Value.Substring(0, eq).Trim() == type.Name + "." + field) return line.Value.Substring(eq + 1).Trim();
+			}
+			return null;
+		}
+
+		// A value the scene (or a prefab file) sets: a reference is the path of the part it names, anything else is
+		// read as JSON (a number, a list, true/false), a string as it stands.
+		internal static void SetValue(Component c, FieldInfo f, string value, Func<string, GameObject> find)
+		{
+			Type t = f.FieldType;
+			if (IsPart(t))
+			{
+				GameObject go = find(value);
+				f.SetValue(c, t == typeof(GameObject) ? (object)go : go.GetComponent(t));
+			}
+			else f.SetValue(c, t == typeof(string) ? value : Newtonsoft.Json.JsonConvert.DeserializeObject(value, t));
 		}
 
 		static void FillFields(Component c, GameObject prefab)
 		{
+			string path = PathOf(c.gameObject);
 			foreach (FieldInfo f in SerializedMembers.SerializedFields(c.GetType()))
 			{
+				string sceneValue = SceneValue(path, c.GetType(), f.Name);
+				if (sceneValue != null) { SetValue(c, f, sceneValue, p => ScenePart(c.transform.root.gameObject, p)); continue; }
 				// A field the code left null is filled; so is an empty collection, which the scene's data would replace.
 				object value = f.GetValue(c);
-				if (value != null && !(value is System.Collections.ICollection empty && empty.Count == 0)) continue;
+				if (value != null && !(value is ICollection empty && empty.Count == 0)) continue;
 				Type t = f.FieldType;
-				if (prefab != null && !t.IsArray)
+				bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+				if (t.IsArray || isList)
 				{
-					Object part = PrefabPart(prefab, f.Name, t);
-					if (part != null) { f.SetValue(c, part); continue; }
-				}
-				if (t.IsArray)
-				{
-					// An array of the scene's objects holds one blank element; any other array is empty.
-					Type e = t.GetElementType();
-					bool blank = (IsUnityType(e) || IsWired(e)) && !e.IsAbstract;
-					Array array = Array.CreateInstance(e, blank ? 1 : 0);
-					if (blank) array.SetValue(Blank(c, f.Name, e, prefab != null), 0);
-					f.SetValue(c, array);
-					continue;
-				}
-				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-				{
-					// A list of assets (sprites, sounds ...) holds one blank, as the array; a list of objects is the game's to fill.
-					System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(t);
-					Type e = t.GetGenericArguments()[0];
-					if (IsUnityType(e) && !e.IsAbstract && e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) list.Add(Blank(c, f.Name, e, prefab != null));
+					Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+					List<Object> items = new List<Object>();
+					// The scene's items of the list ("field[0]" ...), as many as the scene file or the prefab names; with none,
+					// an array of the scene's objects or a list of assets (sprites, sounds ...) holds one blank, any other
+					// collection is empty.
+					for (int i = 0; c.transform.Find(f.Name + "[" + i + "]") != null || sceneLines.Any(l => (l.Key + "/").StartsWith(path + "/" + f.Name + "[" + i + "]/")); i++)
+						items.Add(Part(c, f.Name + "[" + i + "]", e, prefab));
+					bool blank = !e.IsAbstract && (t.IsArray ? IsUnityType(e) || IsWired(e) : IsUnityType(e) && !IsPart(e));
+					if (items.Count == 0 && blank) items.Add(Part(c, f.Name, e, prefab));
+					IList list = t.IsArray ? Array.CreateInstance(e, items.Count) : (IList)Activator.CreateInstance(t);
+					for (int i = 0; i < items.Count; i++) { if (t.IsArray) list[i] = items[i]; else list.Add(items[i]); }
 					f.SetValue(c, list);
 					continue;
 				}
 				if (!(IsUnityType(t) || IsWired(t)) || t.IsAbstract) continue;
-				f.SetValue(c, Blank(c, f.Name, t, prefab != null));
+				f.SetValue(c, Part(c, f.Name, t, prefab));
 			}
 		}
 
-		static Object Blank(Component owner, string name, Type t, bool inPrefab = false)
+		// The part of a field: a child named as the field (the one the scene file or the prefab describes, or a blank).
+		static Object Part(Component owner, string name, Type t, GameObject prefab)
 		{
-			if (IsWired(t) && !IsUnityType(t) && !inPrefab)
+			if (!IsPart(t))
 			{
-				// A reference to another of the game's components points at the one already under the same root.
-				Component existing = owner.transform.root.GetComponentsInChildren(t, true).FirstOrDefault(x => !x.destroyed);
-				if (existing != null) return existing;
+				Object blank = (Object)Activator.CreateInstance(t, true);
+				blank.name = name;
+				return blank;
 			}
-			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+			GameObject go;
+			bool asAsset = name.Contains("Prefab");
+			if (prefab != null && !asAsset && prefab.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name) is Transform named)
+				go = named.gameObject;
+			else if (asAsset)
 			{
-				// A part of Unity's own type is named after the field; one of the game's components after its type.
-				GameObject child = new GameObject(IsUnityType(t) || t == typeof(GameObject) ? name : t.Name);
-				child.transform.SetParent(owner.transform, false);
-				if (t == typeof(GameObject)) return child;
-				// A blank button, toggle or slider is UGUI's default control: its Image is its target graphic.
-				if (typeof(UI.Selectable).IsAssignableFrom(t)) ((UI.Selectable)child.AddComponent(t)).targetGraphic = child.AddComponent<UI.Image>();
-				return child.GetComponent(t) ?? child.AddComponent(t);
+				go = new GameObject(name, true) { isAsset = true };
+				assetPaths[go] = PathOf(owner.gameObject) + "/" + name;
+				prefab = go;
 			}
-			Object blank = (Object)Activator.CreateInstance(t, true);
-			blank.name = name;
-			return blank;
+			else go = Child(owner.gameObject, name, prefab);
+			Build(go, prefab);
+			if (t == typeof(GameObject)) return go;
+			Component part = go.GetComponent(t) ?? Add(go, t, prefab);
+			// A button, toggle or slider is UGUI's default control: its Image is its target graphic.
+			if (part is UI.Selectable s && s.targetGraphic == null) s.targetGraphic = go.GetComponent<UI.Image>() ?? (UI.Image)Add(go, typeof(UI.Image), prefab);
+			return part;
+		}
+
+		static GameObject Child(GameObject parent, string name, GameObject prefab)
+		{
+			Transform existing = parent.transform.Find(name);
+			if (existing != null) return existing.gameObject;
+			if (prefab == null)
+			{
+				GameObject child = new GameObject(name);
+				child.transform.SetParent(parent.transform, false);
+				return child;
+			}
+			GameObject assetChild = new GameObject(name, true) { isAsset = true };
+			assetChild.transform.SetParentRaw(parent.transform);
+			return assetChild;
+		}
+
+		static Component Add(GameObject go, Type t, GameObject prefab)
+		{
+			if (prefab == null) return go.AddComponent(t);
+			Component c = go.AddComponentSilently(t);
+			WireFields(c, prefab);
+			return c;
+		}
+
+		// Makes what the scene file describes at and under a part: its components and its named children.
+		static void Build(GameObject go, GameObject prefab)
+		{
+			string path = PathOf(go);
+			foreach (KeyValuePair<string, string> line in sceneLines.ToList())
+			{
+				if (line.Key == path && line.Value.Length > 0 && !line.Value.Contains("="))
+				{
+					Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line.Value)).FirstOrDefault(x => x != null)
+						?? throw new TypeLoadException("No component type " + line.Value + " for the scene");
+					if (go.GetComponent(t) == null) Add(go, t, prefab);
+				}
+				else if (line.Key.StartsWith(path + "/"))
+				{
+					string name = line.Key.Substring(path.Length + 1).Split('/')[0];
+					// A list's items and a prefab field's asset are made by their field.
+					if (!name.Contains("[") && !name.Contains("Prefab") && go.transform.Find(name) == null) Build(Child(go, name, prefab), prefab);
+				}
+			}
+		}
+
+		// A part the scene file names by its path from the root, made as the file describes it if no field made it yet.
+		static GameObject ScenePart(GameObject root, string path)
+		{
+			GameObject go = root;
+			foreach (string name in path.Split('/').Skip(1))
+			{
+				Transform next = go.transform.Find(name);
+				if (next == null) { next = Child(go, name, null).transform; Build(next.gameObject, null); }
+				go = next.gameObject;
+			}
+			return go;
 		}
 	}
 
