@@ -43,9 +43,10 @@ namespace UnityEngine
 	// Where Unity would fill a component's serialized references from the scene, the stand-in fills each such field
 	// still null with a part of its own, named as the field: for Unity's own types and the component types the start
 	// names. The scene file ("path: Type", "path:", "path: Type.field = value" lines, as in the prefab files) gives the
-	// parts the code looks into: their components, named children, a list's items ("field[0]" ...) and values set in the
-	// scene. Two fields share a part only where the file links one to the other. A field whose name holds "Prefab" is a
-	// part the code only copies: an asset, not an object of the scene.
+	// parts the code looks into: their components, named children, a list's items ("field[0]" ...) and values set in
+	// the scene, a reference given as a path from the object it is set on. Two fields share a part only where the file
+	// links one to the other. A field whose name holds "Prefab" is a part the code only copies: an asset, not an object
+	// of the scene.
 	public static class StandInScene
 	{
 		static readonly HashSet<Type> wiredTypes = new HashSet<Type>();
@@ -113,13 +114,20 @@ namespace UnityEngine
 		internal static void SetValue(Component c, FieldInfo f, string value, Func<string, GameObject> find)
 		{
 			Type t = f.FieldType;
-			if (IsPart(t))
+			Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			if (IsPart(t)) f.SetValue(c, PartOf(find(value), t));
+			else if (e != null && IsPart(e))
 			{
-				GameObject go = find(value);
-				f.SetValue(c, t == typeof(GameObject) ? (object)go : go.GetComponent(t));
+				// A list of parts: their paths, comma-separated.
+				object[] parts = value.Split(',').Select(p => PartOf(find(p.Trim()), e)).ToArray();
+				IList list = t.IsArray ? Array.CreateInstance(e, parts.Length) : (IList)Activator.CreateInstance(t);
+				for (int i = 0; i < parts.Length; i++) { if (t.IsArray) list[i] = parts[i]; else list.Add(parts[i]); }
+				f.SetValue(c, list);
 			}
 			else f.SetValue(c, t == typeof(string) ? value : Newtonsoft.Json.JsonConvert.DeserializeObject(value, t));
 		}
+
+		static object PartOf(GameObject go, Type t) { return t == typeof(GameObject) ? (object)go : go.GetComponent(t); }
 
 		static void FillFields(Component c, GameObject prefab)
 		{
@@ -127,7 +135,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in SerializedMembers.SerializedFields(c.GetType()))
 			{
 				string sceneValue = SceneValue(path, c.GetType(), f.Name);
-				if (sceneValue != null) { SetValue(c, f, sceneValue, p => ScenePart(c.transform.root.gameObject, p)); continue; }
+				if (sceneValue != null) { SetValue(c, f, sceneValue, p => ScenePart(c.gameObject, p, prefab)); continue; }
 				// A field the code left null is filled; so is an empty collection, which the scene's data would replace.
 				object value = f.GetValue(c);
 				if (value != null && !(value is ICollection empty && empty.Count == 0)) continue;
@@ -226,14 +234,14 @@ namespace UnityEngine
 			}
 		}
 
-		// A part the scene file names by its path from the root, made as the file describes it if no field made it yet.
-		static GameObject ScenePart(GameObject root, string path)
+		// A part the scene file names by its path from the object it is set on, made as the file describes it if no
+		// field made it yet.
+		static GameObject ScenePart(GameObject go, string path, GameObject prefab)
 		{
-			GameObject go = root;
-			foreach (string name in path.Split('/').Skip(1))
+			foreach (string name in path.Split('/'))
 			{
 				Transform next = go.transform.Find(name);
-				if (next == null) { next = Child(go, name, null).transform; Build(next.gameObject, null); }
+				if (next == null) { next = Child(go, name, prefab).transform; Build(next.gameObject, prefab); }
 				go = next.gameObject;
 			}
 			return go;
