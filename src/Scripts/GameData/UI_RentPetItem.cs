@@ -87,11 +87,11 @@ public class UI_RentPetItem : MonoBehaviour
 
                 CombatFieldUtils.SpawnFollowPetForRole(petData.petId, CombatFieldInfo.instance.mainPlayer);
                 PlayerInput.EnableInput();
+                TalkingDataUtils.SendData_CostSoul("pet_" + petData.petName, petData.price);
                 UIManager.instance.ShowUI_CombatField();
                 SoundCue.PlayPrefabAndDestroy("SFX/SFX_UI_General_Click");
 
 
-                TalkingDataUtils.SendData_CostSoul("pet_" + petData.petName, petData.price);
             }
             else
             {
