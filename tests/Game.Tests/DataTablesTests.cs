@@ -120,6 +120,7 @@ public class DataTablesTests
 			Assert.NotNull(StaticDataManager.lootWeightLib.GetLootWeightItemById(id));
 		}
 		Assert.Equal("Healing potion", StaticDataManager.lootItemLib.GetLootItemById(Config.ITEMID_HPBOTTLE).itemName);
+		RuntimeDataManager.InitRuntimeData();	// the fire blade's text takes its star's chance from the player's level
 		Assert.Equal(StaticDataManager.passiveLib.GetPassiveById(3063001).passiveDes, StaticDataManager.lootItemLib.GetLootItemById(Config.ITEMID_FIRESCROLL).itemDes);
 
 		// the talent map, the scenes the run picks from, and the start's hair styles
