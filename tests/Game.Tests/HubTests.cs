@@ -52,24 +52,10 @@ public class HubTests : IDisposable
 		StandInSettings.Set("Application.internetReachability", otherReachability);
 	}
 
-	// The scene's star slots of a passive's item: three, each star in a slot of its own.
-	static void PlaceStars(UI_PassiveUpgrade_Item item)
-	{
-		item.passiveStarList = Enumerable.Range(0, 3).Select(i =>
-		{
-			GameObject slot = new GameObject("starSlot" + i);
-			slot.transform.SetParent(item.transform);
-			GameObject star = new GameObject("star");
-			star.transform.SetParent(slot.transform);
-			return star.AddComponent<UnityEngine.UI.Image>();
-		}).ToList();
-	}
-
 	[Fact]
 	public void PassiveUpgrade_TheFireBladeGainsItsStar_ForItsSoulsAndSteel()
 	{
 		UI_PassiveUpgradePanel panel = UIManager.instance.passiveUpgradePanel;
-		foreach (UI_PassiveUpgrade_Item item in panel.passiveItemList.Append(panel.upgradeConfirmItem)) PlaceStars(item);
 		mainPlayer.SetSoul(150);
 		RuntimeDataManager.resouceItemData.AddResource(1081002, 1);
 
@@ -152,7 +138,6 @@ public class HubTests : IDisposable
 
 		// the scene's promotion list: the two pets' packs, then the staff's and the dagger's
 		UI_PromotionPack pack = UIManager.instance.promotionPackPanel;
-		pack.promotionId = new[] { 113101, 113102, 112101, 112102 };
 		UIManager.instance.ShowUI_PromotionPack(3);
 		pack.OnBTNCallback_Buy();
 		StandInPlayer.RunFrames(2);
