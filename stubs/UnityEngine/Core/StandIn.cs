@@ -274,9 +274,13 @@ namespace UnityEngine
 			}
 		}
 
+		// "name#n" names the n-th active object of that name, in the order the screen lists them.
 		public static void Press(string objectName, string method, string argument, TextWriter output)
 		{
-			GameObject go = GameObject.Find(objectName);
+			int hash = objectName.LastIndexOf('#');
+			GameObject go = hash < 0 ? GameObject.Find(objectName) : PlayerLoop.AllSceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy)
+				.SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+				.Where(g => g.name == objectName.Substring(0, hash)).Skip(int.Parse(objectName.Substring(hash + 1)) - 1).FirstOrDefault();
 			if (go == null) { output.WriteLine("no active object named " + objectName); return; }
 			if (!Messenger.Send(go, method, argument)) output.WriteLine(objectName + " has no method " + method);
 		}
