@@ -95,6 +95,7 @@ namespace UnityEngine
 		{
 			if (componentType == typeof(Transform) || componentType == typeof(RectTransform)) return transformComponent;
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			SerializedMembers.FillSerializable(c);
 			c.gameObjectRef = this;
 			components.Add(c);
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))

@@ -153,19 +153,26 @@ namespace UnityEngine
 			if (src is Behaviour sb) ((Behaviour)dst).enabledFlag = sb.enabled;
 		}
 
-		static object CopyValue(object value, Dictionary<Object, Object> map)
+		static object CopyValue(object value, Dictionary<Object, Object> map, int depth = 0)
 		{
 			if (value is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+			// a [Serializable] class is copied by value, its serialized fields too, to Unity's depth limit
+			if (value != null && depth < SerializedMembers.MaxDepth && SerializedMembers.IsSerializableClass(value.GetType()))
+			{
+				object copy = Activator.CreateInstance(value.GetType(), true);
+				foreach (FieldInfo f in SerializedMembers.SerializedFields(value.GetType())) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
+				return copy;
+			}
 			if (value is Array arr)
 			{
 				Array copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
-				for (int i = 0; i < arr.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), map), i);
+				for (int i = 0; i < arr.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), map, depth), i);
 				return copy;
 			}
 			if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList copy = (IList)Activator.CreateInstance(value.GetType());
-				foreach (object item in list) copy.Add(CopyValue(item, map));
+				foreach (object item in list) copy.Add(CopyValue(item, map, depth));
 				return copy;
 			}
 			return value;
@@ -175,6 +182,29 @@ namespace UnityEngine
 	internal static class SerializedMembers
 	{
 		static readonly Dictionary<Type, FieldInfo[]> cache = new Dictionary<Type, FieldInfo[]>();
+
+		public const int MaxDepth = 10;
+
+		// A class of the game's marked [Serializable]: Unity keeps its instances by value in a component's fields.
+		public static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+				&& !typeof(Delegate).IsAssignableFrom(t) && (t.Namespace == null || !t.Namespace.StartsWith("System")) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
+		// Unity's serializer leaves no such field null: a component made or loaded holds a new instance in each, and so
+		// does that instance in its own.
+		public static void FillSerializable(object obj, int depth = 0)
+		{
+			if (depth >= MaxDepth) return;
+			foreach (FieldInfo f in SerializedFields(obj.GetType()))
+			{
+				if (f.GetValue(obj) != null || !IsSerializableClass(f.FieldType)) continue;
+				object value = Activator.CreateInstance(f.FieldType, true);
+				FillSerializable(value, depth + 1);
+				f.SetValue(obj, value);
+			}
+		}
 
 		// Unity's rule: public fields and [SerializeField] fields, not static, const, readonly or [NonSerialized].
 		public static FieldInfo[] SerializedFields(Type type)

@@ -7,9 +7,12 @@ using EnumDefine;
 // (ENUM_CombatFieldAttrType). Speeds are in percent (100 is normal), crit is a chance in percent, critBonus the
 // damage multiplier of a critical hit, atkPer a fraction added to the attack, cooldown the percent added to skill
 // cooldowns, blood the percent of damage dealt that heals the attacker, debuffResist the chance in percent to shrug off
-// a debuff. The counted values (HP, lives, MP, rage, shield) tell their listeners of every change.
+// a debuff. The counted values (HP, lives, MP, rage, shield) tell their listeners of every change. Serialized, as the
+// role's other data (RoleAIManager, RolePassiveManager, RoleEquipmentManager): a role prefab holds a blank one.
+[System.Serializable]
 public class Attribution
 {
+	[System.Serializable]
 	public class AttrValue
 	{
 		public float current;
