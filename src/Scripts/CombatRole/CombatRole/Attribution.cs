@@ -106,8 +106,8 @@ public class Attribution
 		switch(attrType){
 		case ENUM_CombatFieldAttrType.E_MaxHPValue:
 			maxHP.AdjustValue(v);
-			// a raised maximum comes with as much HP; a lowered one cuts what is above it
-			SetCurHP(v > 0 ? curHP + v : curHP);
+			// a raised maximum comes with as much HP, to a living role; a lowered one cuts what is above it
+			SetCurHP(v > 0 && curHP > 0 ? curHP + v : curHP);
 			break;
 		case ENUM_CombatFieldAttrType.E_BaseATK:
 			atkBase.AdjustValue(v);
