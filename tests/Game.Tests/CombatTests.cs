@@ -256,17 +256,18 @@ public class CombatTests
 			StaticData_RoleAttrItem chiefAttr = StaticDataManager.roleAttrLib.GetAttrItemById(GOBLIN_CHIEF);
 			CombatRole chief = scene.Role(GOBLIN_CHIEF);
 
-			CombatFieldUtils.AddBuff(chief, chief, REVIVE_DEBUFF, 1);
+			// a stack for each point of max HP it takes
+			CombatFieldUtils.AddBuff(chief, chief, REVIVE_DEBUFF, 20);
 
 			Assert.Single(chief.buffManager.buffList);
 			Assert.Equal(REVIVE_DEBUFF, chief.buffManager.buffList[0].buffData.buffId);
 			Assert.Equal(chiefAttr.maxHP - 20, chief.roleAttr.curMaxHP);
 			Assert.Equal(chiefAttr.maxHP - 20, chief.roleAttr.curHP);
 
-			// its one stack is its most: a second adding changes nothing
-			CombatFieldUtils.AddBuff(chief, chief, REVIVE_DEBUFF, 1);
+			// a second adding stacks on the first
+			CombatFieldUtils.AddBuff(chief, chief, REVIVE_DEBUFF, 20);
 			Assert.Single(chief.buffManager.buffList);
-			Assert.Equal(chiefAttr.maxHP - 20, chief.roleAttr.curMaxHP);
+			Assert.Equal(chiefAttr.maxHP - 40, chief.roleAttr.curMaxHP);
 
 			chief.photonView.RPC("RemoveBuffByIdNetwork", PhotonTargets.All, REVIVE_DEBUFF);
 
@@ -323,7 +324,7 @@ public class CombatTests
 			player.OnHitRoles(new List<CombatRole> { chief }, 1.0f);
 
 			Assert.Equal(REVIVE_DEBUFF, Assert.Single(chief.buffManager.buffList).buffData.buffId);
-			Assert.Equal(chiefAttr.maxHP - 20, chief.roleAttr.curMaxHP);
+			Assert.Equal(chiefAttr.maxHP - 1, chief.roleAttr.curMaxHP);
 			Assert.Empty(player.buffManager.buffList);
 
 			player.photonView.RPC("OnRemovePassiveNetwork", PhotonTargets.All, WEAKENING_BLADE, false);
