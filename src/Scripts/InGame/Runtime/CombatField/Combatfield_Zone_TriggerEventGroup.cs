@@ -60,6 +60,7 @@ public class ZoneTriggerEventGroup
 		}
 
 		isActived = true; 
+		finishedTriggerCount = triggerList.Count;
 
 		for (int i=0; i<triggerList.Count; i++)
 		{
