@@ -93,10 +93,13 @@ public class MultiPlay_Logic : Photon.MonoBehaviour
 	#endregion
 
 	#region 主机裁决: 开箱, 拾取, 掉落
+	// 开箱: 主机掉落箱中物品; 开过的箱子像被拾取的掉落物一样离开区域的物体列表, 区域的开启事件由此触发
 	[PunRPC]
 	public void OnOpenChest(int chestViewId)
 	{
-		PhotonView.Find(chestViewId).GetComponent<ActiveObject_Chest>().MasterOpenChest();
+		ActiveObject_Chest chest = PhotonView.Find(chestViewId).GetComponent<ActiveObject_Chest>();
+		chest.MasterOpenChest();
+		CombatFieldInfo.instance.RemoveActiveObject(chest);
 	}
 
 	// 掉落物只能被拾取一次: 先到的玩家得到它, 然后大家那里都移除
