@@ -201,7 +201,7 @@ public class CombatTests
 	// What the roles' buffs and passives need of the shared world, made for one test and put back after it: Photon's
 	// offline room (the RPCs run in it and a role's passives listen only where isMine), a CombatFieldInfo for the
 	// passive manager to compare the owner with its main player, and passive levels to read (all at level 0).
-	sealed class CombatScene : IDisposable
+	internal sealed class CombatScene : IDisposable
 	{
 		readonly bool wasOffline = PhotonNetwork.offlineMode;
 		readonly bool wasInRoom = PhotonNetwork.connectionStateDetailed == ClientState.Joined;
