@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Combat in a level that a test builds (TestLevel): the prefabs that the combat code loads by path (a role, its model,
+// a projectile, dropped loot, a chest, a shop's shelf, the effects it looks into), and the rows that the code names:
+// enough equipment for a shop, the boss's portrait, the buffs of a spawned enemy and a summon, the HP bottle's drink
+// and the shipped zone group's end of the run. Spine has no events here: where an animation's event would drive the
+// code, the test calls the listener's handler for it; with no bones the hit boxes stay at the origin, so a hit lands.
+public class CombatLevelTests
+{
+	const string SHOP_SHELF = "<Event Type=\"E_SpawnSingleItem\" isNeedBuy=\"1\" isGoldPrice=\"1\" adjustLootLevel=\"0\" randomStr=\"[E_EquipWPN:10][E_EquipArmor:10]\" spawnPos=\"{0}:2\" />";
+
+	static T Single<T>(Level level) where T : ActiveObject_Base
+	{
+		return Assert.Single(level.zone.activeObjectList.OfType<T>());
+	}
+
+	[Fact]
+	public void AZoneEnemy_IsMadeWithItsModel_SpotsThePlayer_AndTheArrowHeShootsHitsIt()
+	{
+		using (Level level = TestLevel.Open("1001", TestLevel.GOBLIN))
+		{
+			CombatRole goblin = Assert.Single(level.Enemies);
+			Assert.Equal("Enemy(Clone)", goblin.name);
+			Assert.IsType<SkillListener_GoblinFighter>(goblin.modelManager.skillListener);
+
+			// its AI sees the player within its alarm range: the alert mark plays over it, then it runs at him
+			level.Frames(1);
+			Assert.IsType<State_Alarm>(goblin.roleStateMachine.CurrentState);
+			Animator mark = Object.FindObjectsOfType<Animator>().Single(a => a.name == "Effect_AttentionMark(Clone)");
+			Assert.True(mark.GetCurrentAnimatorStateInfo(0).IsName("AttentionStart"));
+			bool ran = false;
+			for (int frame = 0; frame < 45; frame++)
+			{
+				level.Frames(1);
+				ran |= goblin.roleStateMachine.CurrentState is State_Run;
+			}
+			Assert.True(ran);
+			Assert.Same(level.player, goblin.aiTargetRole);
+
+			// the player's listener shoots ProjectileLib 4001; its flight's hit event lands (the boxes at the origin) and hurts the goblin
+			float hp = goblin.roleAttr.curHP;
+			level.player.modelManager.skillListener.Skill_CreateProjectile(1f, 4001);
+			BaseProjectile arrow = Object.FindObjectsOfType<BaseProjectile_Linear>().Single();
+			level.Frames(31);	// its start animation played, it flies
+			Assert.True(arrow.isAlive);
+			Assert.IsType<ProjectileSkillListener_Arrow_Hitfly>(arrow.modelManager.skillListener).OnHit();
+			Assert.True(goblin.roleAttr.curHP < hp);
+			Assert.False(arrow.isAlive);	// the arrow ends on its hit
+
+			// ProjectileLib 4002 flies on a curve
+			level.player.modelManager.skillListener.Skill_CreateProjectile(1f, 4002);
+			BaseProjectile fireBall = Object.FindObjectsOfType<BaseProjectile_Curve>().Single();
+			Assert.IsType<ProjectileSkillListener_Bomb>(fireBall.modelManager.skillListener);
+			float startX = fireBall.transform.position.x;
+			level.Frames(5);
+			Assert.True(fireBall.transform.position.x > startX);
+		}
+	}
+
+	[Fact]
+	public void KillingEveryEnemy_DropsItsLoot_SpawnsTheChest_AndEndsTheRun_TheChestOpensToMoreLoot()
+	{
+		using (Level level = TestLevel.Open("1001", TestLevel.GOBLIN))
+		{
+			CombatRole goblin = Assert.Single(level.Enemies);
+			goblin.TakeDamage(-999, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.right);
+			level.Frames(60);	// hit flying, it lands and dies
+
+			Assert.Empty(level.Enemies);
+			List<LootItem> loot = level.zone.activeObjectList.OfType<LootItem>().ToList();
+			Assert.Contains(loot, l => l.itemData.itemType == EnumDefine.ENUM_ItemType.E_Gold);
+			Assert.All(loot, l => Assert.NotNull(l.modelManager));
+			Assert.True(CombatFieldInfo.instance.isVictory);
+			Assert.True(UIManager.instance.finishePanel.gameObject.activeSelf);
+
+			ActiveObject_Chest chest = Single<ActiveObject_Chest>(level);
+			Assert.Equal(new Vector2(3f, 0f), chest.positionV2);
+			chest.OnRoleActive(level.player);	// the player walks into it
+
+			Assert.False(chest.isActive);
+			Assert.Equal("Open", chest.modelManager.aniController.state.Tracks.Items[0].Animation.Name);
+			Assert.True(level.zone.activeObjectList.OfType<LootItem>().Count() > loot.Count);
+
+			// a weapon that the player drops (swapping it) lies on the ground as equipment
+			MultiPlay_Logic.instance.photonView.RPC("OnSpawnLootEquipment", PhotonTargets.MasterClient, 50101001, level.player.position, "", 0f);
+			LootItem_Equipment sword = Single<LootItem_Equipment>(level);
+			Assert.Equal(50101001, sword.itemData.itemId);
+			Assert.NotNull(sword.modelManager);
+		}
+	}
+
+	[Fact]
+	public void AShopsShelves_EachGetADifferentPieceOfEquipment_WithItsPrice()
+	{
+		// a shop with more shelves than unlocked equipment never finishes stocking (ActiveObject_SingleItem.InitObject)
+		TestWorld.LoadTables();
+		Assert.True(Config.EQUIPMENT_INITUNLOCK.Length >= 6);
+		string shop = "<Root><Group UniqueId=\"1\" IsActiveWhileInit=\"1\" IsRepeat=\"0\"><Triggers><Trigger Type=\"E_PlayerEnterFinished\" /></Triggers><Events>"
+			+ string.Concat(Enumerable.Range(0, 6).Select(i => string.Format(SHOP_SHELF, i - 3))) + "</Events></Group></Root>";
+		using (Level level = TestLevel.Open(shop))
+		{
+			List<ActiveObject_SingleItem> shelves = level.zone.activeObjectList.OfType<ActiveObject_SingleItem>().ToList();
+			Assert.Equal(6, shelves.Count);
+			Assert.Equal(6, shelves.Select(s => s.itemData.itemId).Distinct().Count());
+			Assert.Equal(4, shelves.Count(s => s.itemData.itemType == EnumDefine.ENUM_ItemType.E_EquipWPN));
+			Assert.All(shelves, s => Assert.Equal(s.itemData.goldPrice.ToString(), s.priceText.text));
+		}
+	}
+
+	[Fact]
+	public void TheBossShow_ShowsTheChiefsPortraitAndName_AndGivesInputBackAtItsEnd()
+	{
+		string boss = "<Root><Group UniqueId=\"1\" IsActiveWhileInit=\"1\" IsRepeat=\"0\"><Triggers><Trigger Type=\"E_PlayerEnterFinished\" /></Triggers>"
+			+ "<Events><Event Type=\"E_ShowBoss\" bossId=\"2002\" /></Events></Group></Root>";
+		using (Level level = TestLevel.Open(boss, TestLevel.GOBLIN_CHIEF))
+		{
+			Assert.IsType<SkillListener_Goblin_Axe_Elite>(Assert.Single(level.Enemies).modelManager.skillListener);
+			UI_ShowBoss panel = UIManager.instance.showBossPanel;
+			Assert.True(panel.gameObject.activeSelf);
+			Assert.Equal("Goblin chief", panel.bossName.text);
+			Assert.Equal(Vector3.one, panel.bossPortrait.transform.localScale);
+			Assert.False(PlayerInput.canGetInput);
+
+			panel.OnAniEnd();	// the show's animation event
+
+			Assert.True(PlayerInput.canGetInput);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	[Fact]
+	public void TheRowsTheCodeNames_SlowASpawnedEnemy_GuardASummon_AndTheHPBottleIsDrunk()
+	{
+		using (Level level = TestLevel.Open())
+		{
+			// an enemy spawned while the player has the frozen-enemy passive starts slowed for a while
+			level.player.frozenBuffCount = 1;
+			CombatRole goblin = CombatFieldUtils.CreateCombatRole(TestLevel.GOBLIN, TestLevel.GOBLIN_AI, TestLevel.GOBLIN, 0, Vector3.zero, EnumDefine.ENUM_TeamType.E_Enemy, null);
+			Assert.Equal(2061007, Assert.Single(goblin.buffManager.buffList).buffData.buffId);
+			Assert.Equal(80f, goblin.roleAttr.moveSpeed.current);
+			goblin.buffManager.Update(3.01f);
+			Assert.Equal(100f, goblin.roleAttr.moveSpeed.current);
+
+			// the follow pet comes with its summon buff
+			CombatRole pet = CombatFieldUtils.SpawnFollowPetForRole(1, level.player);
+			Assert.Equal(2001002, Assert.Single(pet.buffManager.buffList).buffData.buffId);
+			Assert.Equal(100f, pet.roleAttr.def.current);
+			Assert.IsType<SkillListener_Slime>(pet.modelManager.skillListener);
+
+			// the HP bottle's key starts the drink; its animation's event drinks it
+			level.player.TakeDamage(-50, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.right);
+			level.player.OnSetHPBottle(60);
+			float hp = level.player.roleAttr.curHP;
+			int drink = Mathf.CeilToInt(level.player.roleAttr.curMaxHP * 0.1f);
+			UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown("ACTION_USEHPBOTTLE");
+			UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp("ACTION_USEHPBOTTLE");
+			Assert.Equal("ACTION_USEHPBOTTLE", Assert.IsType<State_Action>(level.player.roleStateMachine.CurrentState).actionName);
+			level.player.modelManager.skillListener.DoActionParam();
+
+			Assert.Equal(hp + drink, level.player.roleAttr.curHP);
+			Assert.Equal(60 - drink, level.player.curHPBottle);
+		}
+	}
+}
