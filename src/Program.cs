@@ -34,7 +34,8 @@ public static class Program
 	}
 
 	// The scene and the kit fill their references: the UI panels and their parts, the kit's combat field info and
-	// camera, and a role model's manager and the parts it measures, are named for the blank-scene wiring; the scene file
+	// camera, a role model's manager and the parts it measures, and those of a projectile, a chest and a shop's item,
+	// are named for the blank-scene wiring; the scene file
 	// (Resources/FirstScene.scene) gives the parts and values the code looks into.
 	public static void WireSceneParts()
 	{
@@ -44,5 +45,6 @@ public static class Program
 			.ToArray());
 		StandInScene.Wire(typeof(CombatFieldInfo), typeof(CameraManager));
 		StandInScene.Wire(typeof(CombatRole_ModelManager), typeof(RoleAnimationManager), typeof(AttackBox), typeof(BodyPart));
+		StandInScene.Wire(typeof(ProjectileModelManager), typeof(ActiveObject_ModelManager), typeof(ActiveObject_Chest), typeof(ActiveObject_SingleItem));
 	}
 }

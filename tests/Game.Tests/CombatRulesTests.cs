@@ -47,26 +47,26 @@ public class CombatRulesTests
 		}
 	}
 
-	// SpawnPetForRole reads the new role's HP, lives and MP before InitPetNetwork gives it its rows: the blank
-	// attributes that Unity's serializer puts in the prefab's role. The pet's object is built as the Enemy prefab holds
-	// it (a PhotonView and a CombatRole) and takes the player's model, the one role model here.
+	// SpawnPetForRole reads the new role's HP, lives and MP from the Enemy prefab's role before InitPetNetwork gives it
+	// its rows: the pet then fights with its own role's HP and attack, on its owner's side.
 	[Fact]
-	public void ASummonedPet_IsReadBeforeItsRowsAreGiven_AndThenHasItsRolesAttributes()
+	public void ASummonedPet_HasItsRolesAttributes_AtFullHP()
 	{
 		using (CombatTests.CombatScene scene = new CombatTests.CombatScene())
 		{
 			StaticData_RoleAttrItem petAttr = StaticDataManager.roleAttrLib.GetAttrItemById(PET);
 			CombatRole_Player owner = MakePlayer(scene);
-			CombatRole pet = scene.Made(new GameObject("Enemy", typeof(PhotonView)).AddComponent<CombatRole>());
 			RuntimeData_CombatField otherRun = RuntimeDataManager.combatFieldData;
 			RuntimeDataManager.combatFieldData = new RuntimeData_CombatField();	// a new run's, at level 0
 
-			pet.photonView.RPC("InitPetNetwork", PhotonTargets.All, PLAYER, PET_AI, PET, (int)owner.teamType, owner.missionId,
-				pet.roleAttr.curHP, pet.roleAttr.curHPCount, pet.roleAttr.curMP);
+			CombatRole pet = scene.Made(CombatFieldUtils.SpawnPetForRole(PET, PET_AI, PET, owner));
 
 			Assert.Equal(petAttr.maxHP * Config.ATTRADJUST_HP, pet.roleAttr.curMaxHP);
+			Assert.Equal(pet.roleAttr.curMaxHP, pet.roleAttr.curHP);
+			Assert.False(pet.isDie);
 			Assert.Equal(petAttr.atk * Config.ATTRADJUST_ATK, pet.roleAttr.atkBase.current);
 			Assert.Equal(owner.teamType, pet.teamType);
+			Assert.Contains(pet, owner.petList);
 			RuntimeDataManager.combatFieldData = otherRun;
 		}
 	}

@@ -56,10 +56,8 @@ sealed class Level : IDisposable
 		if (PhotonNetwork.connectionStateDetailed != ClientState.Joined) PhotonNetwork.JoinRandomRoom();
 		before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<GameObject>());
 
-		// the first scene, as Program.BuildFirstScene builds it; its parts are named for the wiring as the start names them,
-		// with the prefabs' parts of the active objects and projectiles that combat makes
+		// the first scene, as Program.BuildFirstScene builds it; its parts are named for the wiring as the start names them
 		Program.WireSceneParts();
-		StandInScene.Wire(typeof(ProjectileModelManager), typeof(ActiveObject_ModelManager), typeof(ActiveObject_Chest), typeof(ActiveObject_SingleItem));
 		GameObject ui = new GameObject("UIManager");
 		ui.SetActive(false);
 		UIManager manager = ui.AddComponent<UIManager>();
@@ -67,7 +65,6 @@ sealed class Level : IDisposable
 		{
 			if (part.GetComponent<MonoBehaviour>() != null && part != manager.combatfieldPanel.transform) part.gameObject.SetActive(false);
 		}
-		FillSceneParts(manager);
 		ui.SetActive(true);
 		new GameObject("UIUtils").AddComponent<UIUtils>();
 		new GameObject("SkillDistributor", typeof(PhotonView)).AddComponent<SkillDistributor>();
@@ -79,7 +76,6 @@ sealed class Level : IDisposable
 		// what GameStarter.PreloadAsset_Data does once the tables are loaded: the kit, the UI, the run's data
 		GameObject kit = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PlayerKit"));
 		kit.AddComponent<PlayerInput>();
-		CameraManager.instance.combatCamera.tag = "MainCamera";	// the kit's camera is the main camera
 		UIManager.instance.InitUI();
 		UIManager.instance.combatfieldPanel.ResetUI();
 		RuntimeDataManager.combatFieldData.ResetRuntimeData_CombatField();
@@ -103,26 +99,6 @@ sealed class Level : IDisposable
 		for (int frame = 0; frame < 300 && !CombatFieldInfo.instance.canShowExitHint; frame++)
 		{
 			StandInPlayer.RunFrames(1);
-		}
-	}
-
-	// What the first scene holds that combat looks into and the stand-in's blank parts lack: the buttons of the input
-	// panel's keys (with the image that shows the skill's icon, the HP bottle's key, the main key's pop animation and
-	// button), and the player panel's MP point with its icon.
-	static void FillSceneParts(UIManager manager)
-	{
-		foreach (UI_Controller_Input_Key key in manager.GetComponentsInChildren<UI_Controller_Input_Key>(true))
-		{
-			GameObject button = key.cooldownImage.transform.parent.gameObject;
-			if (button.GetComponent<UnityEngine.UI.Image>() == null) button.AddComponent<UnityEngine.UI.Image>();
-		}
-		UI_Controller_Input input = manager.combatfieldPanel.inputPanel;
-		if (input.hpBottleGameobject.GetComponent<UI_Controller_Input_Key>() == null) input.hpBottleGameobject.AddComponent<UI_Controller_Input_Key>();
-		if (input.mainBTNKey.GetComponentInChildren<Animator>() == null) input.mainBTNKey.gameObject.AddComponent<Animator>();
-		if (input.mainBTNKey.transform.Find("Button") == null) new GameObject("Button", typeof(UnityEngine.UI.Image)).transform.SetParent(input.mainBTNKey.transform, false);
-		foreach (UI_PlayerInfo info in manager.GetComponentsInChildren<UI_PlayerInfo>(true))
-		{
-			if (info.mpPrefab.transform.Find("mpIcon") == null) new GameObject("mpIcon").transform.SetParent(info.mpPrefab.transform, false);
 		}
 	}
 

@@ -156,7 +156,8 @@ namespace UnityEngine
 
 	// Resources: the game's Resources folder (setting "Resources.Folder", default "Resources" beside the executable).
 	// A prefab is a text file "<path>.prefab" listing, a line each, the components on it ("Type" or "child/path: Type")
-	// and the values set on them ("Type.field = value", a reference given as a part's path); a text asset is "<path>.txt" or "<path>.bytes". Any other asset is a blank object of the asked type, and a prefab
+	// and the values set on them ("Type.field = value", a reference given as a part's path; "GameObject.tag = value");
+	// a text asset is "<path>.txt" or "<path>.bytes". Any other asset is a blank object of the asked type, and a prefab
 	// with no file is a blank GameObject.
 	public static class Resources
 	{
@@ -215,7 +216,8 @@ namespace UnityEngine
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				GameObject target = root;
-				int colon = line.IndexOf(':');
+				int colon = line.IndexOf(':'), eq = line.IndexOf('=');
+				if (eq >= 0 && colon > eq) colon = -1;	// a colon in a value
 				if (colon >= 0)
 				{
 					foreach (string part in line.Substring(0, colon).Trim().Split('/'))
@@ -239,8 +241,9 @@ namespace UnityEngine
 			foreach (KeyValuePair<GameObject, string> link in links)
 			{
 				int eq = link.Value.IndexOf('='), dot = link.Value.IndexOf('.');
-				Component c = link.Key.GetComponent(link.Value.Substring(0, dot).Trim());
 				string field = link.Value.Substring(dot + 1, eq - dot - 1).Trim();
+				if (link.Value.StartsWith("GameObject.")) { typeof(GameObject).GetProperty(field).SetValue(link.Key, link.Value.Substring(eq + 1).Trim()); continue; }
+				Component c = link.Key.GetComponent(link.Value.Substring(0, dot).Trim());
 				StandInScene.SetValue(c, SerializedMembers.SerializedFields(c.GetType()).First(f => f.Name == field), link.Value.Substring(eq + 1).Trim(),
 					p => p == "." ? root : root.transform.Find(p).gameObject);
 			}

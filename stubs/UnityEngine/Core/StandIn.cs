@@ -44,7 +44,7 @@ namespace UnityEngine
 	// still null with a part of its own, named as the field: for Unity's own types and the component types the start
 	// names. The scene file ("path: Type", "path:", "path: Type.field = value" lines, as in the prefab files) gives the
 	// parts the code looks into: their components, named children, a list's items ("field[0]" ...) and values set in
-	// the scene, a reference given as a path from the object it is set on. Two fields share a part only where the file
+	// the scene, a reference given as a part's path from its root. Two fields share a part only where the file
 	// links one to the other. A field whose name holds "Prefab" is a part the code only copies: an asset, not an object
 	// of the scene.
 	public static class StandInScene
@@ -135,7 +135,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in SerializedMembers.SerializedFields(c.GetType()))
 			{
 				string sceneValue = SceneValue(path, c.GetType(), f.Name);
-				if (sceneValue != null) { SetValue(c, f, sceneValue, p => ScenePart(c.gameObject, p, prefab)); continue; }
+				if (sceneValue != null) { SetValue(c, f, sceneValue, p => ScenePart(c.transform.root.gameObject, p, prefab)); continue; }
 				// A field the code left null is filled; so is an empty collection, which the scene's data would replace.
 				object value = f.GetValue(c);
 				if (value != null && !(value is ICollection empty && empty.Count == 0)) continue;
@@ -234,8 +234,8 @@ namespace UnityEngine
 			}
 		}
 
-		// A part the scene file names by its path from the object it is set on, made as the file describes it if no
-		// field made it yet.
+		// A part the scene file names by its path from the root of the object it is set on (a scene object's root, or
+		// the asset of a prefab field), made as the file describes it if no field made it yet.
 		static GameObject ScenePart(GameObject go, string path, GameObject prefab)
 		{
 			foreach (string name in path.Split('/'))
