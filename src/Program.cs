@@ -15,9 +15,19 @@ public static class Program
 
 	public static void BuildFirstScene()
 	{
+		BuildUI();
+		new GameObject("UIUtils").AddComponent<UIUtils>();
+		new GameObject("IAPUtils").AddComponent<IAPUtils>();
+		new GameObject("SkillDistributor", typeof(PhotonView)).AddComponent<SkillDistributor>();
+		new GameObject("HotUpdate").AddComponent<HotUpdate>();
+		new GameObject("GameStarter").AddComponent<GameStarter>();
+	}
+
+	// The UI manager with its panels, wired as the scene holds them. The panels wait hidden until the UI manager shows
+	// one; the combat field's panel stays active, since the UI manager moves it off screen instead of hiding it.
+	public static UIManager BuildUI()
+	{
 		WireSceneParts();
-		// The UI's panels wait hidden in the scene until the UI manager shows one; the combat field's panel stays active,
-		// since the UI manager moves it off screen instead of hiding it.
 		GameObject ui = new GameObject("UIManager");
 		ui.SetActive(false);
 		UIManager manager = ui.AddComponent<UIManager>();
@@ -26,11 +36,7 @@ public static class Program
 			if (part.GetComponent<MonoBehaviour>() != null && part != manager.combatfieldPanel.transform) part.gameObject.SetActive(false);
 		}
 		ui.SetActive(true);
-		new GameObject("UIUtils").AddComponent<UIUtils>();
-		new GameObject("IAPUtils").AddComponent<IAPUtils>();
-		new GameObject("SkillDistributor", typeof(PhotonView)).AddComponent<SkillDistributor>();
-		new GameObject("HotUpdate").AddComponent<HotUpdate>();
-		new GameObject("GameStarter").AddComponent<GameStarter>();
+		return manager;
 	}
 
 	// The scene and the kit fill their references: the UI panels and their parts, the kit's combat field info and

@@ -56,16 +56,8 @@ sealed class Level : IDisposable
 		if (PhotonNetwork.connectionStateDetailed != ClientState.Joined) PhotonNetwork.JoinRandomRoom();
 		before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<GameObject>());
 
-		// the first scene, as Program.BuildFirstScene builds it; its parts are named for the wiring as the start names them
-		Program.WireSceneParts();
-		GameObject ui = new GameObject("UIManager");
-		ui.SetActive(false);
-		UIManager manager = ui.AddComponent<UIManager>();
-		foreach (Transform part in ui.transform)
-		{
-			if (part.GetComponent<MonoBehaviour>() != null && part != manager.combatfieldPanel.transform) part.gameObject.SetActive(false);
-		}
-		ui.SetActive(true);
+		// the first scene, as Program.BuildFirstScene builds it
+		Program.BuildUI();
 		new GameObject("UIUtils").AddComponent<UIUtils>();
 		new GameObject("SkillDistributor", typeof(PhotonView)).AddComponent<SkillDistributor>();
 		new GameObject("HotUpdate").AddComponent<HotUpdate>();
