@@ -250,11 +250,12 @@ namespace UnityEngine
 			return root;
 		}
 
-		static Type FindType(string name)
+		// A component type named in a prefab file or the scene file.
+		internal static Type FindType(string name)
 		{
 			if (typeByName.TryGetValue(name, out Type t)) return t;
 			t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
-			if (t == null) throw new TypeLoadException("No component type " + name + " for a prefab");
+			if (t == null) throw new TypeLoadException("No component type " + name + " for a prefab or the scene");
 			return typeByName[name] = t;
 		}
 	}

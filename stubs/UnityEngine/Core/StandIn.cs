@@ -114,20 +114,29 @@ namespace UnityEngine
 		internal static void SetValue(Component c, FieldInfo f, string value, Func<string, GameObject> find)
 		{
 			Type t = f.FieldType;
-			Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			Type e = ElementType(t);
 			if (IsPart(t)) f.SetValue(c, PartOf(find(value), t));
-			else if (e != null && IsPart(e))
-			{
-				// A list of parts: their paths, comma-separated.
-				object[] parts = value.Split(',').Select(p => PartOf(find(p.Trim()), e)).ToArray();
-				IList list = t.IsArray ? Array.CreateInstance(e, parts.Length) : (IList)Activator.CreateInstance(t);
-				for (int i = 0; i < parts.Length; i++) { if (t.IsArray) list[i] = parts[i]; else list.Add(parts[i]); }
-				f.SetValue(c, list);
-			}
+			// A list of parts: their paths, comma-separated.
+			else if (e != null && IsPart(e)) f.SetValue(c, Collection(t, value.Split(',').Select(p => PartOf(find(p.Trim()), e)).ToList()));
 			else f.SetValue(c, t == typeof(string) ? value : Newtonsoft.Json.JsonConvert.DeserializeObject(value, t));
 		}
 
 		static object PartOf(GameObject go, Type t) { return t == typeof(GameObject) ? (object)go : go.GetComponent(t); }
+
+		// The element type of an array or a List<>; null for any other type.
+		static Type ElementType(Type t)
+		{
+			return t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+		}
+
+		// An array or a List<> of the field's type holding the items.
+		static IList Collection(Type t, List<object> items)
+		{
+			Type e = ElementType(t);
+			IList list = t.IsArray ? Array.CreateInstance(e, items.Count) : (IList)Activator.CreateInstance(t);
+			for (int i = 0; i < items.Count; i++) { if (t.IsArray) list[i] = items[i]; else list.Add(items[i]); }
+			return list;
+		}
 
 		static void FillFields(Component c, GameObject prefab)
 		{
@@ -140,11 +149,10 @@ namespace UnityEngine
 				object value = f.GetValue(c);
 				if (value != null && !(value is ICollection empty && empty.Count == 0)) continue;
 				Type t = f.FieldType;
-				bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
-				if (t.IsArray || isList)
+				Type e = ElementType(t);
+				if (e != null)
 				{
-					Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-					List<Object> items = new List<Object>();
+					List<object> items = new List<object>();
 					// The scene's items of the list ("field[0]" ...), as many as the scene file or the prefab names; with none,
 					// an array of the scene's objects or a list of assets (sprites, sounds ...) holds one blank, any other
 					// collection is empty.
@@ -152,9 +160,7 @@ namespace UnityEngine
 						items.Add(Part(c, f.Name + "[" + i + "]", e, prefab));
 					bool blank = !e.IsAbstract && (t.IsArray ? IsUnityType(e) || IsWired(e) : IsUnityType(e) && !IsPart(e));
 					if (items.Count == 0 && blank) items.Add(Part(c, f.Name, e, prefab));
-					IList list = t.IsArray ? Array.CreateInstance(e, items.Count) : (IList)Activator.CreateInstance(t);
-					for (int i = 0; i < items.Count; i++) { if (t.IsArray) list[i] = items[i]; else list.Add(items[i]); }
-					f.SetValue(c, list);
+					f.SetValue(c, Collection(t, items));
 					continue;
 				}
 				if (!(IsUnityType(t) || IsWired(t)) || t.IsAbstract) continue;
@@ -221,8 +227,7 @@ namespace UnityEngine
 			{
 				if (line.Key == path && line.Value.Length > 0 && !line.Value.Contains("="))
 				{
-					Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line.Value)).FirstOrDefault(x => x != null)
-						?? throw new TypeLoadException("No component type " + line.Value + " for the scene");
+					Type t = Resources.FindType(line.Value);
 					if (go.GetComponent(t) == null) Add(go, t, prefab);
 				}
 				else if (line.Key.StartsWith(path + "/"))
