@@ -16,6 +16,7 @@ public class StartTests
 		GameObject[] before = UnityEngine.Object.FindObjectsOfType<GameObject>();
 		try
 		{
+			TestWorld.NewProcess();
 			Program.BuildFirstScene();
 			for (int frame = 0; frame < 600 && !UIManager.instance.titlePanel.gameObject.activeInHierarchy; frame++)
 			{

@@ -5,14 +5,14 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// A combat level as a test builds it. The level scenes are Unity assets, so the test plays their part: TestLevel.Open
-// builds the first scene's objects that combat reaches (UIManager with its panels hidden, UIUtils, SkillDistributor,
-// HotUpdate, GameStarter, the kit with PlayerInput, the room's MultiPlay_Logic), makes the main player as
-// GameStarter.RestartGame makes him, loads a level and puts in it the zone that its scene would hold (a walkable
-// rectangle, an entrance at the origin, the given enemies to its right, the given trigger-event groups), and enters the
-// zone as GameStarter.OnAllPlayerLoadedLevel does: CombatFieldInfo.SetCurZone spawns the enemies and the player walks in.
-// Open returns when the walk has ended (the groups' E_PlayerEnterFinished has fired). Dispose takes the level away and
-// gives the scene's singletons back to what they were.
+// A level as a test builds it. The level scenes are Unity assets, so the test plays their part and nothing else: when
+// the game loads a level, the scene holds the test's zone (a walkable rectangle, an entrance at the origin, the given
+// enemies to its right, the given trigger-event groups) and, in the hub, the test's NPC objects. Everything else is the
+// game's own: the start's first scene (Program.BuildFirstScene) boots on a fresh save to the title, and a person's
+// presses take it into the level. TestLevel.Open: a first launch, whose story's finish button starts the tutorial's run
+// (GameStarter.RestartGame), through the loading to the zone and the tutorial's pages; OpenHub: the title's start
+// without the tutorial, into the hub (Scenes/MainHome), past its first greeting. Open returns when the player has
+// walked in and has the input. Dispose takes the game away and gives the scene's singletons back to what they were.
 static class TestLevel
 {
 	public const int GOBLIN = 2001;
@@ -23,19 +23,29 @@ static class TestLevel
 	// enemies: RoleLib ids of the zone's enemies (each with its own RoleAttrLib row and the goblin's AI).
 	public static Level Open(string groups = null, params int[] enemies)
 	{
-		return new Level(groups, enemies);
+		return new Level(groups, enemies, null, null);
+	}
+
+	// npcs: puts the hub scene's NPC objects in its zone (Level.Npc); save: changes the save once the title has read it.
+	public static Level OpenHub(Action<CombatField_Zones> npcs, Action save = null)
+	{
+		return new Level(null, new int[0], npcs ?? (zone => { }), save);
 	}
 }
 
 sealed class Level : IDisposable
 {
-	public readonly CombatRole_Player player;
-	public readonly CombatField_Zones zone;
+	public CombatRole_Player player { get { return CombatFieldInfo.instance.mainPlayer; } }
+	public CombatField_Zones zone;
 
+	readonly string groups;
+	readonly int[] enemies;
+	readonly Action<CombatField_Zones> npcs;
 	readonly HashSet<GameObject> before;
 	readonly Scene otherScene = SceneManager.GetActiveScene();
 	readonly UIManager otherUI = UIManager.instance;
 	readonly UIUtils otherUtils = UIUtils.instance;
+	readonly IAPUtils otherIAP = IAPUtils.instance;
 	readonly SkillDistributor otherDistributor = SkillDistributor.instance;
 	readonly HotUpdate otherHotUpdate = HotUpdate.instance;
 	readonly GameStarter otherStarter = GameStarter.instance;
@@ -44,94 +54,56 @@ sealed class Level : IDisposable
 	readonly PlayerInput otherInput = PlayerInput.instance;
 	readonly MultiPlay_Logic otherLogic = MultiPlay_Logic.instance;
 
-	public Level(string groups, int[] enemies)
+	public Level(string groups, int[] enemies, Action<CombatField_Zones> npcs, Action save)
 	{
+		this.groups = groups;
+		this.enemies = enemies;
+		this.npcs = npcs;
 		TestWorld.LoadTables();
-		Config.USERLANGUAGE = EnumDefine.ENUM_Lanaguage.E_EN;
 		if (Directory.Exists(Config.RuntimeData_PersistentPath)) Directory.Delete(Config.RuntimeData_PersistentPath, true);
-		RuntimeDataManager.isRemoveSaveData = false;
-		RuntimeDataManager.InitRuntimeData();	// a first start: no saves
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetString("ISSHOWTUTORIALFINISHED", "TRUE");	// a save after the first launch: its story was seen
+		Config.USERLANGUAGE = EnumDefine.ENUM_Lanaguage.E_EN;
+		PhotonNetwork.offlineMode = false;
 		Time.timeScale = 1f;
-		PhotonNetwork.offlineMode = true;
-		if (PhotonNetwork.connectionStateDetailed != ClientState.Joined) PhotonNetwork.JoinRandomRoom();
 		before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<GameObject>());
+		SceneManager.sceneLoaded += OnSceneLoaded;
 
-		// the first scene, as Program.BuildFirstScene builds it
-		Program.BuildUI();
-		new GameObject("UIUtils").AddComponent<UIUtils>();
-		new GameObject("SkillDistributor", typeof(PhotonView)).AddComponent<SkillDistributor>();
-		new GameObject("HotUpdate").AddComponent<HotUpdate>();
-		GameStarter starter = new GameObject("GameStarter").AddComponent<GameStarter>();
-		starter.enabled = false;	// its boot is done: the tables are loaded
-		GameStarter.instance = starter;
+		// As the editor plays a level's scene: the level loads first, its zone finds no game and loads the first scene,
+		// whose objects the start makes; the game boots and starts its run in that level.
+		SceneManager.LoadScene(npcs == null ? "Scenes/Forest_Common_01" : "Scenes/MainHome");
+		TestWorld.NewProcess();
+		Program.BuildFirstScene();
+		Until(() => CombatFieldInfo.instance != null && CombatFieldInfo.instance.curZone == zone && zone != null, 900);
+		if (save != null) save();
+		Until(() => CombatFieldInfo.instance.canShowExitHint, 300);
+		// the hub greets a first visit with its tutorial's text frames
+		while (UIManager.instance.textFramePanel.gameObject.activeInHierarchy) UIManager.instance.textFramePanel.BTNCallback_OnClick();
+	}
 
-		// what GameStarter.PreloadAsset_Data does once the tables are loaded: the kit, the UI, the run's data
-		GameObject kit = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PlayerKit"));
-		kit.AddComponent<PlayerInput>();
-		UIManager.instance.InitUI();
-		UIManager.instance.combatfieldPanel.ResetUI();
-		RuntimeDataManager.combatFieldData.ResetRuntimeData_CombatField();
-
-		// the offline room's logic object (UI_Title.OnJoinedRoom)
-		PhotonNetwork.InstantiateSceneObject("MultiPlay_Logic", Vector3.zero, Quaternion.identity, 0, null);
-
-		player = MakePlayer();
-
-		// the level: its scene is loaded (empty here) and holds the zone
-		SceneManager.LoadScene("Scenes/Forest_Common_01", LoadSceneMode.Additive);
-		SceneManager.SetActiveScene(SceneManager.GetSceneByName("Scenes/Forest_Common_01"));
-		zone = MakeZone(groups, enemies);
-
-		// the level loaded (GameStarter.OnAllPlayerLoadedLevel): the player walks in at the entrance
-		RuntimeDataManager.combatFieldData.ResetSpawnedEquipmentList();
-		CombatFieldInfo.instance.isActive = false;
-		CombatFieldInfo.instance.isVictory = false;
-		CombatFieldInfo.instance.SetCurZone(zone, 0, true, GameStarter.instance.OnPlayerEnterZoneFinished);
-		TimeManager.SetTimeScale(1f);
-		for (int frame = 0; frame < 300 && !CombatFieldInfo.instance.canShowExitHint; frame++)
+	static void Until(Func<bool> done, int frames)
+	{
+		for (int frame = 0; frame < frames && !done(); frame++)
 		{
 			StandInPlayer.RunFrames(1);
 		}
+		if (!done()) throw new TimeoutException("the game did not get there in " + frames + " frames");
 	}
 
-	// The main player as GameStarter.RestartGame makes him: the Player prefab and its role, a fresh run's data and level
-	// list, full HP, the HP bottle's size, the first starting weapon and armour, the talents and achievements.
-	static CombatRole_Player MakePlayer()
+	// What the level's scene holds, made as the scene loads: the zone, still to be initialised (its Awake hands it to
+	// GameStarter), with its entrance, its enemies and the hub's NPCs.
+	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
-		GameObject mainPlayerGo = PhotonNetwork.Instantiate("Player", new Vector3(-100f, -100f, 0f), Quaternion.identity, 0);
-		CombatFieldInfo.instance.mainPlayer = mainPlayerGo.GetComponent<CombatRole_Player>();
-		CombatFieldInfo.instance.mainPlayer.transform.parent = CombatFieldInfo.instance.transform;
-		CombatRole_Player mainPlayer = CombatFieldInfo.instance.mainPlayer;
-		mainPlayer.InitRole(1001, 1000000, 1001, EnumDefine.ENUM_TeamType.E_Ally, 1);
-		mainPlayer.SetPlayerData(Config.PLAYER_MOVESPEED, "Player");
-		mainPlayer.actorId = PhotonNetwork.player.ID;
-		UIManager.instance.combatfieldPanel.AddPlayerInfo(mainPlayer);
-		RuntimeDataManager.combatFieldData.ResetRuntimeData_CombatField();
-		GameStarter.instance.ResetLevelList();
-		mainPlayer.roleAttr.AdjustHP(mainPlayer.roleAttr.curMaxHP, true);
-		mainPlayer.OnSetHPBottle(0);
-		mainPlayer.OnSetMaxHPBottle(Config.BASE_MAXHPBOTTLE);
-		mainPlayer.photonView.RPC("OnEquipWpnNetwork", PhotonTargets.All, Config.INITWEAPONLIST[0], StaticDataManager.equipmentEnchantLib.GetRandomEnchant(), -999f);
-		mainPlayer.photonView.RPC("OnEquipArmorNetwork", PhotonTargets.All, Config.INITARMORLIST[0], StaticDataManager.equipmentEnchantLib.GetRandomEnchant(), 0f);
-		mainPlayer.AdjustByTalentData(RuntimeDataManager.talentData);
-		mainPlayer.ResetAchievementAttr();
-		mainPlayer.roleStateMachine.ChangeState(mainPlayer.roleStateMachine.idleState);
-		RuntimeDataManager.combatFieldData.curLevel++;
-		return mainPlayer;
-	}
-
-	// The zone as a level's scene holds it, still to be initialised (its Awake hands it to GameStarter).
-	static CombatField_Zones MakeZone(string groups, int[] enemies)
-	{
+		if (!scene.name.StartsWith("Scenes/")) return;
 		GameObject zoneObject = new GameObject("Zone");
 		zoneObject.SetActive(false);
-		CombatField_Zones zone = zoneObject.AddComponent<CombatField_Zones>();
+		zone = zoneObject.AddComponent<CombatField_Zones>();
 		if (groups != null && groups.StartsWith("<"))
 		{
 			File.WriteAllText(Config.PersistentPath + "/ZoneTriggerEventGroup/TestLevel.bytes", groups);	// beside the level data
-			groups = "TestLevel";
+			zone.triggerEventId = "TestLevel";
 		}
-		zone.triggerEventId = groups;
+		else zone.triggerEventId = groups;
 		zone.zoneData = new CombatField_ZoneData();
 		zone.zoneData.activeAreaList = new List<CombatField_ZoneAreaItem>();
 		zone.zoneData.unactiveAreaList = new List<CombatField_ZoneAreaItem>();
@@ -164,8 +136,24 @@ sealed class Level : IDisposable
 			role.roleLootList = new Vector2[0];
 			zone.enemyList.Add(role);
 		}
+		if (npcs != null) npcs(zone);
 		zoneObject.SetActive(true);
-		return zone;
+	}
+
+	// An NPC object of the hub's scene: its view, the NPC with its model's parts (the scene's wiring fills them), the
+	// pick button's touch and its talk.
+	public static T Npc<T>(CombatField_Zones zone, Vector3 position) where T : ActiveObject_Base
+	{
+		StandInScene.Wire(typeof(T));
+		GameObject go = new GameObject(typeof(T).Name, typeof(PhotonView));
+		go.transform.SetParent(zone.transform);
+		go.transform.position = position;
+		T npc = go.AddComponent<T>();
+		npc.actionType = ActiveObject_Base.Enum_ActiveActionType.E_BtnClick;
+		npc.activeObjName = "npcName_" + typeof(T).Name;
+		if (npc is ActiveObject_NPC talker) talker.talkingTextList = new[] { "npcTalk_" + typeof(T).Name };
+		zone.inSceneActiveObjList.Add(npc);
+		return npc;
 	}
 
 	public List<CombatRole> Enemies
@@ -178,15 +166,36 @@ sealed class Level : IDisposable
 		StandInPlayer.RunFrames(count);
 	}
 
+	// The player's touches, as the input panel's move pad and keys send them.
+	public void Move(Vector2 direction, int frames)
+	{
+		UIManager.instance.combatfieldPanel.inputPanel.movepad.Event_OnUpdateMovement(direction);
+		Frames(frames);
+		UIManager.instance.combatfieldPanel.inputPanel.movepad.Event_OnUpdateMovement(Vector2.zero);
+		Frames(1);
+	}
+
+	// The pick button, then the event of the pick animation that Spine would raise.
+	public void Pick()
+	{
+		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown(UIManager.instance.combatfieldPanel.inputPanel.mainBTNKey.keyValue);
+		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp(UIManager.instance.combatfieldPanel.inputPanel.mainBTNKey.keyValue);
+		player.ActionEvent_PickInteractiveItem();
+		Frames(1);
+	}
+
 	public void Dispose()
 	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null && !before.Contains(g)))
 		{
 			UnityEngine.Object.DestroyImmediate(go);
 		}
+		PhotonNetwork.offlineMode = false;
 		SceneManager.SetActiveScene(otherScene);
 		UIManager.instance = otherUI;
 		UIUtils.instance = otherUtils;
+		IAPUtils.instance = otherIAP;
 		SkillDistributor.instance = otherDistributor;
 		HotUpdate.instance = otherHotUpdate;
 		GameStarter.instance = otherStarter;
@@ -194,6 +203,8 @@ sealed class Level : IDisposable
 		CameraManager.instance = otherCamera;
 		PlayerInput.instance = otherInput;
 		MultiPlay_Logic.instance = otherLogic;
+		GameStarter.isStartInTestMode = false;
+		GameStarter.levelName = "Scenes/MainHome";
 		Time.timeScale = 1f;
 		TimeManager.SetTimeScale(1f);
 	}

@@ -41,4 +41,11 @@ static class TestWorld
 			return persistent;
 		}
 	}
+
+	// A launch is a new process: no data loaded yet, and the skin slots that the boot registers are not there yet.
+	public static void NewProcess()
+	{
+		DataManager.isInit = false;
+		((System.Collections.IDictionary)typeof(SetSkin).GetField("slotDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+	}
 }
