@@ -61,34 +61,68 @@ public class CombatLevelTests
 	}
 
 	[Fact]
-	public void KillingEveryEnemy_DropsItsLoot_SpawnsTheChest_AndEndsTheRun_TheChestOpensToMoreLoot()
+	public void KillingAnEnemy_DropsItsLoot_ThePlayerWalksOverTheGoldAndSouls_AndPicksUpTheOreAndASword()
 	{
-		using (Level level = TestLevel.Open("1001", TestLevel.GOBLIN))
+		Vector2[] drops = { new Vector2(1011001, 3), new Vector2(1012001, 2) };	// gold and souls, besides the goblin's own
+		using (Level level = TestLevel.Open(drops, null, TestLevel.GOBLIN))
 		{
 			CombatRole goblin = Assert.Single(level.Enemies);
 			goblin.TakeDamage(-999, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.right);
 			level.Frames(60);	// hit flying, it lands and dies
-
 			Assert.Empty(level.Enemies);
 			List<LootItem> loot = level.zone.activeObjectList.OfType<LootItem>().ToList();
-			Assert.Contains(loot, l => l.itemData.itemType == EnumDefine.ENUM_ItemType.E_Gold);
 			Assert.All(loot, l => Assert.NotNull(l.modelManager));
-			Assert.True(CombatFieldInfo.instance.isVictory);
-			Assert.True(UIManager.instance.finishePanel.gameObject.activeSelf);
+			for (int frame = 0; frame < 300 && !loot.All(l => l.isActive); frame++) level.Frames(1);	// it lands
 
+			// the player walks over the gold and the souls: they are taken, and the gather's dots fly to the counters
+			int gold = level.player.gold, souls = level.player.soul;
+			level.Move(Vector2.right, 5);
+			Assert.True(level.player.gold > gold);
+			Assert.True(level.player.soul > souls);
+			int dots = Object.FindObjectsOfType<UI_ResourceGather_MovingDot>().Count(d => d.gameObject.activeInHierarchy);
+			Assert.True(dots > 0);
+			level.Frames(60);
+			Assert.True(Object.FindObjectsOfType<UI_ResourceGather_MovingDot>().Count(d => d.gameObject.activeInHierarchy) < dots);
+
+			// the rest needs the pick button: the input panel names what is in reach, and a press takes it, the ore
+			// into the inventory
+			List<LootItem> ore = loot.Where(l => l.itemData.itemId == 1081001).ToList();
+			Assert.NotEmpty(ore);
+			for (int press = 0; press < 10 && loot.Any(l => l != null && l.isActive); press++)
+			{
+				level.Move(Vector2.left, 3);
+				Assert.Equal(((LootItem)level.player.curActiveObject).itemData.itemName, UIManager.instance.combatfieldPanel.inputPanel.lootObjName.text);
+				level.Pick();
+			}
+			Assert.DoesNotContain(loot, l => l != null && l.isActive);
+			Assert.Equal(ore.Count, level.player.inventory.inventoryDic[1081001]);
+
+			// a sword on the ground (as a swapped weapon lies): the player walks to it and takes it up
+			MultiPlay_Logic.instance.photonView.RPC("OnSpawnLootEquipment", PhotonTargets.MasterClient, 50101002, level.player.position, "", 0f);
+			LootItem_Equipment sword = Single<LootItem_Equipment>(level);
+			for (int frame = 0; frame < 300 && !sword.isActive; frame++) level.Frames(1);
+			level.Move(Vector2.left, 3);
+			level.Pick();
+			Assert.Equal(50101002, level.player.equipManager.weaponData.equipId);
+		}
+	}
+
+	[Fact]
+	public void NextToAChest_TheInputPanelShowsItsName_AndThePickButtonOpensIt()
+	{
+		string chestGroup = "<Root><Group UniqueId=\"1\" IsActiveWhileInit=\"1\" IsRepeat=\"0\"><Triggers><Trigger Type=\"E_PlayerEnterFinished\" /></Triggers>"
+			+ "<Events><Event Type=\"E_SpawnTreasureChest\" isBossChest=\"0\" spawnPos=\"1:0\" /></Events></Group></Root>";
+		using (Level level = TestLevel.Open(chestGroup))
+		{
 			ActiveObject_Chest chest = Single<ActiveObject_Chest>(level);
-			Assert.Equal(new Vector2(3f, 0f), chest.positionV2);
-			chest.OnRoleActive(level.player);	// the player walks into it
+			level.Move(Vector2.right, 3);
+			Assert.Equal("Chest", UIManager.instance.combatfieldPanel.inputPanel.activeObjName.text);
 
+			level.Pick();
 			Assert.False(chest.isActive);
 			Assert.Equal("Open", chest.modelManager.aniController.state.Tracks.Items[0].Animation.Name);
-			Assert.True(level.zone.activeObjectList.OfType<LootItem>().Count() > loot.Count);
-
-			// a weapon that the player drops (swapping it) lies on the ground as equipment
-			MultiPlay_Logic.instance.photonView.RPC("OnSpawnLootEquipment", PhotonTargets.MasterClient, 50101001, level.player.position, "", 0f);
-			LootItem_Equipment sword = Single<LootItem_Equipment>(level);
-			Assert.Equal(50101001, sword.itemData.itemId);
-			Assert.NotNull(sword.modelManager);
+			level.Frames(30);
+			Assert.NotEmpty(level.zone.activeObjectList.OfType<LootItem>());
 		}
 	}
 
@@ -108,6 +142,54 @@ public class CombatLevelTests
 			Assert.Equal(4, shelves.Count(s => s.itemData.itemType == EnumDefine.ENUM_ItemType.E_EquipWPN));
 			Assert.All(shelves, s => Assert.Equal(s.itemData.goldPrice.ToString(), s.priceText.text));
 		}
+	}
+
+	[Fact]
+	public void AShopsShelf_SellsItsItemByThePickButton_ForGoldOrSouls_AndRefusesTooLittle()
+	{
+		string shop = "<Root><Group UniqueId=\"1\" IsActiveWhileInit=\"1\" IsRepeat=\"0\"><Triggers><Trigger Type=\"E_PlayerEnterFinished\" /></Triggers><Events>"
+			+ string.Format(SHOP_SHELF, 1) + string.Format(SHOP_SHELF.Replace("isGoldPrice=\"1\"", "isGoldPrice=\"0\""), 2) + "</Events></Group></Root>";
+		using (Level level = TestLevel.Open(shop))
+		{
+			UI_Controller_Input input = UIManager.instance.combatfieldPanel.inputPanel;
+			List<ActiveObject_SingleItem> shelves = level.zone.activeObjectList.OfType<ActiveObject_SingleItem>().ToList();
+			ActiveObject_SingleItem goldShelf = shelves[0], soulShelf = shelves[1];
+			int goldPrice = goldShelf.itemData.goldPrice * level.player.shopDiscount / 100;
+			int soulPrice = soulShelf.itemData.soulPrice * level.player.shopDiscount / 100;
+			Assert.Equal(0, level.player.gold);
+			Assert.Equal(0, level.player.soul);
+
+			// next to the shelf the input panel shows its goods; with no gold the pick button takes nothing
+			level.Move(Vector2.right, 3);
+			Assert.Equal(goldShelf.itemData.itemName, input.equipDetailPanel.equipNameText.text);
+			level.Pick();
+			Assert.True(goldShelf.isActive);
+			Assert.Equal(goldPrice.ToString(), goldShelf.priceText.text);
+
+			// with its price in gold (as picked up in the level) the press buys it
+			level.player.photonView.RPC("AdjustGoldNetwork", PhotonTargets.All, goldPrice + 5);
+			level.Move(Vector2.left, 3);
+			level.Pick();
+			Assert.False(goldShelf.isActive);
+			Assert.Equal("SOLD", goldShelf.priceText.text);
+			Assert.Equal(5, level.player.gold);
+			Assert.Contains(goldShelf.itemData.itemId, Worn(level.player));
+
+			// the next shelf asks for souls
+			level.player.photonView.RPC("AdjustSoulNetwork", PhotonTargets.All, soulPrice);
+			level.Move(Vector2.right, 3);
+			Assert.Equal(soulShelf.itemData.itemName, input.equipDetailPanel.equipNameText.text);
+			level.Pick();
+			Assert.False(soulShelf.isActive);
+			Assert.Equal(0, level.player.soul);
+			Assert.Equal(5, level.player.gold);
+			Assert.Contains(soulShelf.itemData.itemId, Worn(level.player));
+		}
+	}
+
+	static int[] Worn(CombatRole player)
+	{
+		return new[] { player.equipManager.weaponData.itemId, player.equipManager.armorData.itemId };
 	}
 
 	[Fact]

@@ -23,13 +23,19 @@ static class TestLevel
 	// enemies: RoleLib ids of the zone's enemies (each with its own RoleAttrLib row and the goblin's AI).
 	public static Level Open(string groups = null, params int[] enemies)
 	{
-		return new Level(groups, enemies, null, null);
+		return new Level(groups, enemies, null, null, null);
+	}
+
+	// loot: what each enemy of the zone drops besides its RoleLib loot ((LootItemLib id, count) pairs).
+	public static Level Open(Vector2[] loot, string groups, params int[] enemies)
+	{
+		return new Level(groups, enemies, loot, null, null);
 	}
 
 	// npcs: puts the hub scene's NPC objects in its zone (Level.Npc); save: changes the save once the title has read it.
 	public static Level OpenHub(Action<CombatField_Zones> npcs, Action save = null)
 	{
-		return new Level(null, new int[0], npcs ?? (zone => { }), save);
+		return new Level(null, new int[0], null, npcs ?? (zone => { }), save);
 	}
 }
 
@@ -40,6 +46,7 @@ sealed class Level : IDisposable
 
 	readonly string groups;
 	readonly int[] enemies;
+	readonly Vector2[] loot;
 	readonly Action<CombatField_Zones> npcs;
 	readonly HashSet<GameObject> before;
 	readonly Scene otherScene = SceneManager.GetActiveScene();
@@ -54,10 +61,11 @@ sealed class Level : IDisposable
 	readonly PlayerInput otherInput = PlayerInput.instance;
 	readonly MultiPlay_Logic otherLogic = MultiPlay_Logic.instance;
 
-	public Level(string groups, int[] enemies, Action<CombatField_Zones> npcs, Action save)
+	public Level(string groups, int[] enemies, Vector2[] loot, Action<CombatField_Zones> npcs, Action save)
 	{
 		this.groups = groups;
 		this.enemies = enemies;
+		this.loot = loot ?? new Vector2[0];
 		this.npcs = npcs;
 		TestWorld.LoadTables();
 		if (Directory.Exists(Config.RuntimeData_PersistentPath)) Directory.Delete(Config.RuntimeData_PersistentPath, true);
@@ -133,7 +141,7 @@ sealed class Level : IDisposable
 			role.roleAttrId = enemies[i];
 			role.teamType = EnumDefine.ENUM_TeamType.E_Enemy;
 			role.isAiWorking = true;
-			role.roleLootList = new Vector2[0];
+			role.roleLootList = (Vector2[])loot.Clone();
 			zone.enemyList.Add(role);
 		}
 		if (npcs != null) npcs(zone);
@@ -175,13 +183,13 @@ sealed class Level : IDisposable
 		Frames(1);
 	}
 
-	// The pick button, then the event of the pick animation that Spine would raise.
+	// The pick button, the event of the pick animation that Spine would raise, then the animation's end.
 	public void Pick()
 	{
 		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown(UIManager.instance.combatfieldPanel.inputPanel.mainBTNKey.keyValue);
 		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp(UIManager.instance.combatfieldPanel.inputPanel.mainBTNKey.keyValue);
 		player.ActionEvent_PickInteractiveItem();
-		Frames(1);
+		Frames(31);
 	}
 
 	public void Dispose()
