@@ -20,7 +20,7 @@ public class ActiveObject_Donate : ActiveObject_NPC
         if (role == CombatFieldInfo.instance.mainPlayer)
         {
             PlayerInput.DisableInput();
-            UIManager.instance.ShowUI_Store();
+            UIManager.instance.ShowUI_Donate(this);
         }
     }
 

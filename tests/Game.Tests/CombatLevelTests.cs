@@ -232,7 +232,9 @@ public class CombatLevelTests
 			Assert.Equal(100f, pet.roleAttr.def.current);
 			Assert.IsType<SkillListener_Slime>(pet.modelManager.skillListener);
 
-			// the HP bottle's key starts the drink; its animation's event drinks it
+			// the run starts with an empty HP bottle of the config's size; its key starts the drink, its animation's event
+			// drinks it
+			Assert.Equal("0/" + Config.BASE_MAXHPBOTTLE, UIManager.instance.combatfieldPanel.inputPanel.hpbottleText.text);
 			level.player.TakeDamage(-50, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.right);
 			level.player.OnSetHPBottle(60);
 			float hp = level.player.roleAttr.curHP;

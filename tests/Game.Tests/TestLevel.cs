@@ -7,12 +7,13 @@ using UnityEngine.SceneManagement;
 
 // A level as a test builds it. The level scenes are Unity assets, so the test plays their part and nothing else: when
 // the game loads a level, the scene holds the test's zone (a walkable rectangle, an entrance at the origin, the given
-// enemies to its right, the given trigger-event groups) and, in the hub, the test's NPC objects. Everything else is the
-// game's own: the start's first scene (Program.BuildFirstScene) boots on a fresh save to the title, and a person's
-// presses take it into the level. TestLevel.Open: a first launch, whose story's finish button starts the tutorial's run
-// (GameStarter.RestartGame), through the loading to the zone and the tutorial's pages; OpenHub: the title's start
-// without the tutorial, into the hub (Scenes/MainHome), past its first greeting. Open returns when the player has
-// walked in and has the input. Dispose takes the game away and gives the scene's singletons back to what they were.
+// enemies to its right with their loot, the given trigger-event groups) and, in the hub, the test's NPC objects.
+// Everything else is the game's own, as when the editor plays a level's scene: the level loads first, its zone finds
+// no game and loads the first scene, whose objects the start makes (Program.BuildFirstScene); the game boots on a
+// fresh save (its first launch's story seen) and its title starts the run in that level (GameStarter.RestartGame),
+// through the loading to the zone. TestLevel.Open plays a combat level, OpenHub the hub (Scenes/MainHome), past its
+// first greeting. Open returns when the player has walked in and has the input; the player then moves and picks by the
+// input panel's move pad and pick button. Dispose takes the game away and gives the scene's singletons back.
 static class TestLevel
 {
 	public const int GOBLIN = 2001;
@@ -32,7 +33,7 @@ static class TestLevel
 		return new Level(groups, enemies, loot, null, null);
 	}
 
-	// npcs: puts the hub scene's NPC objects in its zone (Level.Npc); save: changes the save once the title has read it.
+	// npcs: puts the hub scene's NPC objects in its zone (Level.Npc); save: writes what the save folder holds at the start.
 	public static Level OpenHub(Action<CombatField_Zones> npcs, Action save = null)
 	{
 		return new Level(null, new int[0], null, npcs ?? (zone => { }), save);
@@ -72,8 +73,14 @@ sealed class Level : IDisposable
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetString("ISSHOWTUTORIALFINISHED", "TRUE");	// a save after the first launch: its story was seen
 		Config.USERLANGUAGE = EnumDefine.ENUM_Lanaguage.E_EN;
+		if (save != null) save();
 		PhotonNetwork.offlineMode = false;
 		Time.timeScale = 1f;
+		// a scene left by other tests goes first, so that no part of it is taken for the game's (GameObject.Find)
+		foreach (MonoBehaviour old in new MonoBehaviour[] { UIManager.instance, UIUtils.instance, CombatFieldInfo.instance })
+		{
+			if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+		}
 		before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<GameObject>());
 		SceneManager.sceneLoaded += OnSceneLoaded;
 
@@ -83,10 +90,13 @@ sealed class Level : IDisposable
 		TestWorld.NewProcess();
 		Program.BuildFirstScene();
 		Until(() => CombatFieldInfo.instance != null && CombatFieldInfo.instance.curZone == zone && zone != null, 900);
-		if (save != null) save();
 		Until(() => CombatFieldInfo.instance.canShowExitHint, 300);
 		// the hub greets a first visit with its tutorial's text frames
-		while (UIManager.instance.textFramePanel.gameObject.activeInHierarchy) UIManager.instance.textFramePanel.BTNCallback_OnClick();
+		for (int page = 0; page < 10 && UIManager.instance.textFramePanel.gameObject.activeInHierarchy; page++)
+		{
+			Frames(31);	// its continue shows after a second
+			UIManager.instance.textFramePanel.BTNCallback_OnClick();
+		}
 	}
 
 	static void Until(Func<bool> done, int frames)
@@ -183,12 +193,17 @@ sealed class Level : IDisposable
 		Frames(1);
 	}
 
-	// The pick button, the event of the pick animation that Spine would raise, then the animation's end.
-	public void Pick()
+	// The pick button and the event of the pick animation that Spine would raise; Pick waits for the animation's end.
+	public void PressPick()
 	{
 		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown(UIManager.instance.combatfieldPanel.inputPanel.mainBTNKey.keyValue);
 		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp(UIManager.instance.combatfieldPanel.inputPanel.mainBTNKey.keyValue);
 		player.ActionEvent_PickInteractiveItem();
+	}
+
+	public void Pick()
+	{
+		PressPick();
 		Frames(31);
 	}
 
