@@ -58,9 +58,11 @@ public class MultiPlay_Logic : Photon.MonoBehaviour
 	}
 
 	// 主机: 读取关卡列表中的下一关(和继续游戏时 GameStarter.StartGame 选关相同)
+	// 推进之前先存下这一局(combatFieldSaveData.bytes), 标题的"继续"由 StartGame 从这一关接着玩
 	public void OnLoadNewLevel()
 	{
 		GameStarter starter = GameStarter.instance;
+		DataUtils.SaveStringToPath(JsonUtility.ToJson(Runtime_PlayerCombatFieldData.FromCurRun()), Config.RuntimeData_PersistentPath + "combatFieldSaveData.bytes");
 		StaticData_SceneItem curSceneData = StaticDataManager.sceneLib.GetSceneDataById(starter.levelList[starter.curlevelIdx]);
 		starter.curlevelIdx ++;
 		string sceneTreasureName = string.Empty;
