@@ -29,14 +29,11 @@ public class ContinueRunTests
 			MultiPlay_Logic.instance.OnLoadNewLevel();
 			Assert.True(File.Exists(save));
 
-			// the player goes elsewhere and the program ends; on its next start (the tutorial seen when this run
-			// started from the title) the title offers to continue
+			// the player goes elsewhere and the program ends; on its next start the title offers to continue
 			player.roleAttr.SetCurHP(player.roleAttr.curMaxHP);
 			player.SetGold(0);
 			player.SetSoul(0);
 			starter.LoadNewZone("Scenes/MainHome", null);
-			PlayerPrefs.SetString("ISSHOWTUTORIALFINISHED", "TRUE");
-			PhotonNetwork.offlineMode = false;
 			UIManager.instance.ShowUI_Title();
 			Assert.True(UIManager.instance.titlePanel.continueBTNGO.gameObject.activeSelf);
 			UIManager.instance.titlePanel.BTNCallback_OnContinueGame();
@@ -47,7 +44,6 @@ public class ContinueRunTests
 			Assert.Equal(gold, player.gold);
 			Assert.Equal(soul, player.soul);
 			Assert.False(File.Exists(save));
-			PlayerPrefs.DeleteKey("ISSHOWTUTORIALFINISHED");
 			level.Frames(1);	// the levels load (empty)
 		}
 	}
