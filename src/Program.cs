@@ -16,11 +16,14 @@ public static class Program
 	public static void BuildFirstScene()
 	{
 		BuildUI();
-		new GameObject("UIUtils").AddComponent<UIUtils>();
-		new GameObject("IAPUtils").AddComponent<IAPUtils>();
+		// UIUtils, IAPUtils and HotUpdate (with the payment answers' receivers) serve every level: they sit under the
+		// game starter's object, which the game keeps through level loads.
+		Transform kept = new GameObject("GameStarter").transform;
+		new GameObject("UIUtils").AddComponent<UIUtils>().transform.SetParent(kept);
+		new GameObject("IAPUtils").AddComponent<IAPUtils>().transform.SetParent(kept);
 		new GameObject("SkillDistributor", typeof(PhotonView)).AddComponent<SkillDistributor>();
-		new GameObject("HotUpdate").AddComponent<HotUpdate>();
-		new GameObject("GameStarter").AddComponent<GameStarter>();
+		new GameObject("HotUpdate").AddComponent<HotUpdate>().transform.SetParent(kept);
+		kept.gameObject.AddComponent<GameStarter>();
 	}
 
 	// The UI manager with its panels, wired as the scene holds them. The panels wait hidden until the UI manager shows

@@ -4,38 +4,69 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The start: the first scene it builds boots, as on a first launch, through the hot update and the tables to the title.
-public class StartTests
+// The start: the first scene it builds boots, as on a first launch, through the hot update and the tables to the title,
+// whose start without the tutorial loads the hub's level; there the first scene's objects still serve. A process boots
+// the game once, as the Unity player does: the tests share one launch.
+public class StartTests : IClassFixture<StartTests.Launch>
 {
-	[Fact]
-	public void TheFirstSceneBootsThroughTheHotUpdateAndTheTablesToTheTitle()
+	public class Launch : IDisposable
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "StartTests_" + Environment.ProcessId);
-		if (Directory.Exists(folder)) Directory.Delete(folder, true);
-		StandInSettings.Set("Application.persistentDataPath", folder);
-		GameObject[] before = UnityEngine.Object.FindObjectsOfType<GameObject>();
-		try
+		public readonly string folder = Path.Combine(Path.GetTempPath(), "StartTests_" + Environment.ProcessId);
+		public readonly bool titleShown;
+		readonly GameObject[] before = UnityEngine.Object.FindObjectsOfType<GameObject>();
+
+		public Launch()
 		{
+			if (Directory.Exists(folder)) Directory.Delete(folder, true);
+			StandInSettings.Set("Application.persistentDataPath", folder);
+			PhotonNetwork.offlineMode = false;	// not yet connected, as at a launch
 			Program.BuildFirstScene();
-			for (int frame = 0; frame < 600 && !UIManager.instance.titlePanel.gameObject.activeInHierarchy; frame++)
+			for (int frame = 0; frame < 600 && !titleShown; frame++)
 			{
 				StandInPlayer.RunFrames(1);
+				titleShown = UIManager.instance.titlePanel.gameObject.activeInHierarchy;
 			}
-
-			Assert.True(UIManager.instance.titlePanel.gameObject.activeInHierarchy);
-			Assert.False(UIManager.instance.hotUpdatePanel.gameObject.activeInHierarchy);
-			Assert.True(File.Exists(Path.Combine(folder, "StaticDataTXT", "Config.bytes")));	// unpacked by the hot update
-			Assert.Equal("1_0_1", File.ReadAllText(Path.Combine(folder, "excelDataVER.bytes")).Trim());
-			Assert.True(DataManager.isInit);
-			Assert.Equal("1_0_0\n1_0_1\n1_0_1", UIManager.instance.titlePanel.verText.text);
+			UIManager.instance.titlePanel.BTNCallback_OnToggleShowTutorial();
+			UIManager.instance.titlePanel.BTNCallback_OnStartGame();
+			StandInPlayer.RunFrames(300);
+			StandInSettings.Set("Application.internetReachability", "ReachableViaLocalAreaNetwork");
 		}
-		finally
+
+		public void Dispose()
 		{
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>().Except(before).Where(g => g.transform.parent == null))
 			{
 				UnityEngine.Object.DestroyImmediate(go);
 			}
+			StandInSettings.Set("Application.internetReachability", null);
+			PhotonNetwork.offlineMode = false;
+			TimeManager.SetTimeScale(1f);	// the level's load stopped the game's time
 			TestWorld.LoadTables();
 		}
+	}
+
+	readonly Launch launch;
+
+	public StartTests(Launch launch) { this.launch = launch; }
+
+	[Fact]
+	public void TheFirstSceneBootsThroughTheHotUpdateAndTheTablesToTheTitle_WhoseStartLoadsTheHub()
+	{
+		Assert.True(launch.titleShown);
+		Assert.False(UIManager.instance.hotUpdatePanel.gameObject.activeInHierarchy);
+		Assert.True(File.Exists(Path.Combine(launch.folder, "StaticDataTXT", "Config.bytes")));	// unpacked by the hot update
+		Assert.Equal("1_0_1", File.ReadAllText(Path.Combine(launch.folder, "excelDataVER.bytes")).Trim());
+		Assert.True(DataManager.isInit);
+		Assert.Equal("1_0_0\n1_0_1\n1_0_1", UIManager.instance.titlePanel.verText.text);
+		Assert.Equal("Scenes/MainHome", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void InTheHub_APurchaseGetsItsUnpaidAnswer()
+	{
+		UIManager.instance.hairSaloonPanel.OnBTNCallback_BuyHair();
+		StandInPlayer.RunFrames(2);
+
+		Assert.EndsWith("User Cancelled", UIManager.instance.purchasePanel.purchaseText.text);
 	}
 }
