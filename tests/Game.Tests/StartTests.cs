@@ -69,4 +69,19 @@ public class StartTests : IClassFixture<StartTests.Launch>
 
 		Assert.EndsWith("User Cancelled", UIManager.instance.purchasePanel.purchaseText.text);
 	}
+
+	[Fact]
+	public void InTheHub_AHardWinPlaysTheStory_WhoseFinishShowsTheVictoryAndCountsIt()
+	{
+		RuntimeDataManager.worldData.curDifficuty = EnumDefine.ENUM_Difficuty.E_Hard;
+
+		UIManager.instance.ShowUI_Finish(true);
+
+		UI_StoryBoard story = UIManager.instance.finishePanel.startStoryBoard;
+		Assert.False(UIManager.instance.finishePanel.gameObject.activeSelf);
+		Assert.True(story.page2.activeInHierarchy);
+		story.OnBTNCallback_Finish();
+		Assert.True(UIManager.instance.finishePanel.gameObject.activeInHierarchy);
+		Assert.Equal(1, RuntimeDataManager.worldData.finishCount_Hard);
+	}
 }
