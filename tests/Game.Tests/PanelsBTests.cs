@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // The panels of issue 6 (test-play reward, gift code, player detail, equipment compare, achievement and daily-mission
-// hints), the hub's achievement keeper, and the hub's passive upgrade, item crafting and purchases (each through the
-// panel's own button), each opened by the call the game makes, over the shipped tables and a
+// hints), the hub's achievement keeper, and the hub's passive upgrade, item crafting, purchases and cloud save (each
+// through the panel's own button), each opened by the call the game makes, over the shipped tables and a
 // first start's saves, in a fresh scene of UIManager with its panels and their parts for each test.
 public class PanelsBTests : IDisposable
 {
@@ -16,6 +16,7 @@ public class PanelsBTests : IDisposable
 	readonly string otherPersistent = StandInSettings.Get("Application.persistentDataPath");
 	readonly string otherDevice = StandInSettings.Get("SystemInfo.deviceUniqueIdentifier");
 	readonly string otherReachability = StandInSettings.Get("Application.internetReachability");
+	readonly string otherCloud = StandInSettings.Get("CloudSave.Folder");
 	readonly List<GameObject> scene = new List<GameObject>();
 	readonly CombatRole_Player mainPlayer;
 
@@ -69,6 +70,7 @@ public class PanelsBTests : IDisposable
 		StandInSettings.Set("Application.persistentDataPath", otherPersistent);
 		StandInSettings.Set("SystemInfo.deviceUniqueIdentifier", otherDevice);
 		StandInSettings.Set("Application.internetReachability", otherReachability);
+		StandInSettings.Set("CloudSave.Folder", otherCloud);
 	}
 
 	[Fact]
@@ -339,5 +341,19 @@ public class PanelsBTests : IDisposable
 
 		Assert.True(RuntimeDataManager.equipData.GetEquipTypeLocked(EnumDefine.ENUM_EquipType.E_Weapon_Staff));
 		Assert.False(RuntimeDataManager.worldData.isHairUnlocked);
+	}
+
+	[Fact]
+	public void CloudSave_TheSaveDownloadedAtTheTitleIsTheOneTheRunPlays()
+	{
+		StandInSettings.Set("CloudSave.Folder", Path.Combine(persistent, "cloud"));
+		RuntimeDataManager.worldData.SetCurSoul(2000, true);
+		UIManager.instance.pasuePanel.BTNCallback_UploadSaveData();
+		RuntimeDataManager.worldData.SetCurSoul(3000, true);
+
+		UIManager.instance.titlePanel.OnBTNCallback_DownloadSaveDataConfirm();
+		StandInPlayer.RunFrames(2);
+
+		Assert.Equal(2000, RuntimeDataManager.worldData.curMainPlayerSoul);	// GameStarter.RestartGame gives the player these
 	}
 }

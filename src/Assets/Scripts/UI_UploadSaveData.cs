@@ -43,6 +43,7 @@ public class UI_UploadSaveData : MonoBehaviour
         if (isSuc)
         {
             resultText.text = StaticDataManager.languageLib.GetLanaguage("uiText_downloadSaveData_Suc");
+            RuntimeDataManager.InitRuntimeData();
         }
         else
         {
