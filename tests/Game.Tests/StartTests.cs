@@ -71,6 +71,21 @@ public class StartTests : IClassFixture<StartTests.Launch>
 	}
 
 	[Fact]
+	public void InTheHub_ThePaidPetAsksForItsOwnProduct_WhichUnlocksIt()
+	{
+		UIManager.instance.ShowUI_RentPet();
+		UI_RentPetItem paid = UIManager.instance.rentPetPanel.rentPetList.First(i => i.rmbPriceGo.activeSelf);
+
+		StandInPayments.PayNext();
+		paid.OnBTNCallback_Buy();
+		StandInPlayer.RunFrames(3);
+
+		Assert.False(paid.rmbPriceGo.activeSelf);
+		Assert.True(paid.changeGO.activeSelf);
+		Assert.True(RuntimeDataManager.equipData.GetEquipTypeLocked(EnumDefine.ENUM_EquipType.E_Weapon_Spear));
+	}
+
+	[Fact]
 	public void InTheHub_AHardWinPlaysTheStory_WhoseFinishShowsTheVictoryAndCountsIt()
 	{
 		RuntimeDataManager.worldData.curDifficuty = EnumDefine.ENUM_Difficuty.E_Hard;
