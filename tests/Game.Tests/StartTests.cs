@@ -20,6 +20,7 @@ public class StartTests : IClassFixture<StartTests.Launch>
 			if (Directory.Exists(folder)) Directory.Delete(folder, true);
 			StandInSettings.Set("Application.persistentDataPath", folder);
 			PhotonNetwork.offlineMode = false;	// not yet connected, as at a launch
+			if (CombatFieldInfo.instance != null) UnityEngine.Object.DestroyImmediate(CombatFieldInfo.instance.gameObject);	// another test's
 			Program.BuildFirstScene();
 			for (int frame = 0; frame < 600 && !titleShown; frame++)
 			{
