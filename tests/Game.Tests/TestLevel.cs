@@ -53,7 +53,7 @@ sealed class Level : IDisposable
 	readonly Scene otherScene = SceneManager.GetActiveScene();
 	readonly UIManager otherUI = UIManager.instance;
 	readonly UIUtils otherUtils = UIUtils.instance;
-	readonly IAPUtils otherIAP = IAPUtils.instance;
+	readonly IAPUtils otherIAP;
 	readonly SkillDistributor otherDistributor = SkillDistributor.instance;
 	readonly HotUpdate otherHotUpdate = HotUpdate.instance;
 	readonly GameStarter otherStarter = GameStarter.instance;
@@ -69,6 +69,7 @@ sealed class Level : IDisposable
 		this.loot = loot ?? new Vector2[0];
 		this.npcs = npcs;
 		TestWorld.LoadTables();
+		otherIAP = IAPUtils.instance;	// the world's, which the tables' first load makes
 		if (Directory.Exists(Config.RuntimeData_PersistentPath)) Directory.Delete(Config.RuntimeData_PersistentPath, true);
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetString("ISSHOWTUTORIALFINISHED", "TRUE");	// a save after the first launch: its story was seen
@@ -76,11 +77,7 @@ sealed class Level : IDisposable
 		if (save != null) save();
 		PhotonNetwork.offlineMode = false;
 		Time.timeScale = 1f;
-		// a scene left by other tests goes first, so that no part of it is taken for the game's (GameObject.Find)
-		foreach (MonoBehaviour old in new MonoBehaviour[] { UIManager.instance, UIUtils.instance, CombatFieldInfo.instance })
-		{
-			if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
-		}
+		TestWorld.ClearScene();
 		before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<GameObject>());
 		SceneManager.sceneLoaded += OnSceneLoaded;
 

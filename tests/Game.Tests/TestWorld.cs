@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using UnityEngine;
 
 // The world every test plays in: the shipped tables, unpacked once into this run's persistentDataPath as the hot update
@@ -47,5 +48,16 @@ static class TestWorld
 	{
 		DataManager.isInit = false;
 		((System.Collections.IDictionary)typeof(SetSkin).GetField("slotDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+	}
+
+	// A scene that other tests left (the first scene's UI manager and utilities, a kit's combat field) goes, so that no
+	// part of it is taken for a new scene's (GameObject.Find, a payment's answer sent by name).
+	public static void ClearScene()
+	{
+		foreach (MonoBehaviour old in UnityEngine.Object.FindObjectsOfType<UIManager>().Cast<MonoBehaviour>()
+			.Concat(UnityEngine.Object.FindObjectsOfType<UIUtils>()).Concat(UnityEngine.Object.FindObjectsOfType<CombatFieldInfo>()).ToList())
+		{
+			if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+		}
 	}
 }
