@@ -226,7 +226,9 @@ namespace UnityEngine
 				MethodInfo m = FindMethod(c.GetType(), methodName, value);
 				if (m == null) continue;
 				any = true;
-				object[] args = m.GetParameters().Length == 0 ? null : new[] { ConvertArg(value, m.GetParameters()[0].ParameterType) };
+				// with no value, a parameter with a default takes it
+				ParameterInfo p = m.GetParameters().FirstOrDefault();
+				object[] args = p == null ? null : new[] { value == null && p.HasDefaultValue ? p.DefaultValue : ConvertArg(value, p.ParameterType) };
 				PlayerLoop.Call(c, m, args);
 			}
 			return any;

@@ -287,10 +287,7 @@ namespace UnityEngine
 				.SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
 				.Where(g => g.name == objectName.Substring(0, hash)).Skip(int.Parse(objectName.Substring(hash + 1)) - 1).FirstOrDefault();
 			if (go == null) { output.WriteLine("no active object named " + objectName); return; }
-			// An omitted argument takes the method's own default value.
-			ParameterInfo omitted = argument != null ? null : go.GetComponents<Component>().Select(c => Messenger.FindMethod(c.GetType(), method, null))
-				.Where(m => m != null).Select(m => m.GetParameters().FirstOrDefault()).FirstOrDefault();
-			if (!Messenger.Send(go, method, omitted != null && omitted.HasDefaultValue ? omitted.DefaultValue : argument)) output.WriteLine(objectName + " has no method " + method);
+			if (!Messenger.Send(go, method, argument)) output.WriteLine(objectName + " has no method " + method);
 		}
 
 		public static void PrintScreen(TextWriter output)
