@@ -12,9 +12,6 @@ using Xunit;
 // and the role's RPCs, a passive item triggered by the strike it listens for, and the shipped zone group 1001 fired.
 public class CombatTests
 {
-	static readonly object gate = new object();
-	static bool loaded;
-
 	const int PLAYER = 1001;
 	const int GOBLIN_CHIEF = 2002;
 	const int FIRE_BALL = 4002;

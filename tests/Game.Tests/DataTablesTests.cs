@@ -10,7 +10,6 @@ using Xunit;
 public class DataTablesTests
 {
 	static readonly object gate = new object();
-	static bool unpacked;
 
 	static string Unpack()
 	{
