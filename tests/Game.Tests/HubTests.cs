@@ -8,9 +8,14 @@ using Xunit;
 // The hub's NPC jobs, in the hub a test builds (TestLevel.OpenHub): the hub scene's NPC objects are the test's, the
 // rest is the game's own, reached by the player's walk and pick button. A save that a test-play build left behind (its
 // excelDataVER.txt) pays 500 souls on entering the hub, which the NPCs that cost souls are given.
-public class HubTests
+public class HubTests : IDisposable
 {
 	static string TestPlayMarker { get { return Path.Combine(Application.persistentDataPath, "excelDataVER.txt"); } }
+
+	public void Dispose()
+	{
+		File.Delete(TestPlayMarker);
+	}
 
 	static void TestPlaySave()
 	{
@@ -34,20 +39,13 @@ public class HubTests
 	[Fact]
 	public void EnteringTheHub_PaysATestPlaysReward_AndShowsIt()
 	{
-		try
+		using (Level level = TestLevel.OpenHub(null, TestPlaySave))
 		{
-			using (Level level = TestLevel.OpenHub(null, TestPlaySave))
-			{
-				Assert.Equal(500, level.player.soul);
-				Assert.Equal(500, RuntimeDataManager.worldData.curMainPlayerSoul);
-				Assert.True(UIManager.instance.testPlayRewardPanel.gameObject.activeSelf);
-				Assert.Equal("Soul + 500", UIManager.instance.testPlayRewardPanel.totalText.text);
-				Assert.Empty(RuntimeDataManager.worldData.testplayRewardList);
-			}
-		}
-		finally
-		{
-			File.Delete(TestPlayMarker);
+			Assert.Equal(500, level.player.soul);
+			Assert.Equal(500, RuntimeDataManager.worldData.curMainPlayerSoul);
+			Assert.True(UIManager.instance.testPlayRewardPanel.gameObject.activeSelf);
+			Assert.Equal("Soul + 500", UIManager.instance.testPlayRewardPanel.totalText.text);
+			Assert.Empty(RuntimeDataManager.worldData.testplayRewardList);
 		}
 	}
 
@@ -98,28 +96,21 @@ public class HubTests
 			Assert.False(UIManager.instance.wishingPoolPanel.gameObject.activeSelf);
 			Assert.Contains("Not enough souls", Bubbles());
 		}
-		try
+		using (Level level = TestLevel.OpenHub(zone => pool = Level.Npc<ActiveObject_WishingPool>(zone, new Vector3(1f, 0f, 0f)), TestPlaySave))
 		{
-			using (Level level = TestLevel.OpenHub(zone => pool = Level.Npc<ActiveObject_WishingPool>(zone, new Vector3(1f, 0f, 0f)), TestPlaySave))
-			{
-				UIManager.instance.testPlayRewardPanel.BTNCallback_Close();
-				TouchAndPick(level, pool);
-				Assert.True(UIManager.instance.wishingPoolPanel.gameObject.activeSelf);
-				Assert.False(PlayerInput.canGetInput);
+			UIManager.instance.testPlayRewardPanel.BTNCallback_Close();
+			TouchAndPick(level, pool);
+			Assert.True(UIManager.instance.wishingPoolPanel.gameObject.activeSelf);
+			Assert.False(PlayerInput.canGetInput);
 
-				UIManager.instance.wishingPoolPanel.OnBTNCallback_Confirm();
-				Assert.Equal(500 - Config.WISHINGPOOL_COST, level.player.soul);
-				Assert.Equal(500 - Config.WISHINGPOOL_COST, RuntimeDataManager.worldData.curMainPlayerSoul);
-				level.Frames(200);	// the wish's show, then its loot
-				Assert.True(PlayerInput.canGetInput);
-				List<LootItem> wish = level.zone.activeObjectList.OfType<LootItem>().ToList();
-				Assert.NotEmpty(wish);
-				Assert.All(wish, l => Assert.True(Vector2.Distance(l.positionV2, pool.positionV2) < 3f));
-			}
-		}
-		finally
-		{
-			File.Delete(TestPlayMarker);
+			UIManager.instance.wishingPoolPanel.OnBTNCallback_Confirm();
+			Assert.Equal(500 - Config.WISHINGPOOL_COST, level.player.soul);
+			Assert.Equal(500 - Config.WISHINGPOOL_COST, RuntimeDataManager.worldData.curMainPlayerSoul);
+			level.Frames(200);	// the wish's show, then its loot
+			Assert.True(PlayerInput.canGetInput);
+			List<LootItem> wish = level.zone.activeObjectList.OfType<LootItem>().ToList();
+			Assert.NotEmpty(wish);
+			Assert.All(wish, l => Assert.True(Vector2.Distance(l.positionV2, pool.positionV2) < 3f));
 		}
 	}
 
@@ -165,23 +156,16 @@ public class HubTests
 			Assert.True(chest.isActive);
 			Assert.Contains("Not enough souls", Bubbles());
 		}
-		try
+		using (Level level = TestLevel.OpenHub(adChest, TestPlaySave))
 		{
-			using (Level level = TestLevel.OpenHub(adChest, TestPlaySave))
-			{
-				UIManager.instance.testPlayRewardPanel.BTNCallback_Close();
-				chest = Assert.Single(level.zone.activeObjectList.OfType<ActiveObject_Chest>());
-				TouchAndPick(level, chest);
-				UIManager.instance.adConfirmPanel.ONBTNCallback_PaySoul();
-				Assert.False(chest.isActive);
-				Assert.Equal(490, level.player.soul);
-				level.Frames(30);
-				Assert.NotEmpty(level.zone.activeObjectList.OfType<LootItem>());
-			}
-		}
-		finally
-		{
-			File.Delete(TestPlayMarker);
+			UIManager.instance.testPlayRewardPanel.BTNCallback_Close();
+			chest = Assert.Single(level.zone.activeObjectList.OfType<ActiveObject_Chest>());
+			TouchAndPick(level, chest);
+			UIManager.instance.adConfirmPanel.ONBTNCallback_PaySoul();
+			Assert.False(chest.isActive);
+			Assert.Equal(490, level.player.soul);
+			level.Frames(30);
+			Assert.NotEmpty(level.zone.activeObjectList.OfType<LootItem>());
 		}
 	}
 }

@@ -22,14 +22,8 @@ public class PanelsBTests : IDisposable
 
 	public PanelsBTests()
 	{
-		persistent = TestWorld.LoadTables();
-		StandInSettings.Set("SystemInfo.deviceUniqueIdentifier", "device-A");
-		Config.curAPKVer = "1_0_0";
+		persistent = TestWorld.FirstStart();
 		Config.USERLANGUAGE = EnumDefine.ENUM_Lanaguage.E_EN;	// as UI_Language sets it
-
-		// a first start: no saves yet
-		if (Directory.Exists(Config.RuntimeData_PersistentPath)) Directory.Delete(Config.RuntimeData_PersistentPath, true);
-		RuntimeDataManager.isRemoveSaveData = false;
 		RuntimeDataManager.InitRuntimeData();
 
 		// A fresh first scene: UIManager with its panels and their parts, UIUtils, and the hub's CombatFieldInfo with

@@ -16,13 +16,7 @@ public class RuntimeDataTests : IDisposable
 
 	public RuntimeDataTests()
 	{
-		persistent = TestWorld.LoadTables();
-		StandInSettings.Set("SystemInfo.deviceUniqueIdentifier", "device-A");
-		Config.curAPKVer = "1_0_0";
-
-		// a first start: no saves yet
-		if (Directory.Exists(Config.RuntimeData_PersistentPath)) Directory.Delete(Config.RuntimeData_PersistentPath, true);
-		RuntimeDataManager.isRemoveSaveData = false;
+		persistent = TestWorld.FirstStart();
 	}
 
 	public void Dispose()

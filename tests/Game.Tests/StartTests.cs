@@ -20,8 +20,6 @@ public class StartTests : IClassFixture<StartTests.Launch>
 			TestWorld.NewProcess();
 			if (Directory.Exists(folder)) Directory.Delete(folder, true);
 			StandInSettings.Set("Application.persistentDataPath", folder);
-			PhotonNetwork.offlineMode = false;	// not yet connected, as at a launch
-			TestWorld.ClearScene();
 			Program.BuildFirstScene();
 			for (int frame = 0; frame < 600 && !titleShown; frame++)
 			{

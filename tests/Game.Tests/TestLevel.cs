@@ -75,16 +75,14 @@ sealed class Level : IDisposable
 		PlayerPrefs.SetString("ISSHOWTUTORIALFINISHED", "TRUE");	// a save after the first launch: its story was seen
 		Config.USERLANGUAGE = EnumDefine.ENUM_Lanaguage.E_EN;
 		if (save != null) save();
-		PhotonNetwork.offlineMode = false;
 		Time.timeScale = 1f;
-		TestWorld.ClearScene();
+		TestWorld.NewProcess();
 		before = new HashSet<GameObject>(UnityEngine.Object.FindObjectsOfType<GameObject>());
 		SceneManager.sceneLoaded += OnSceneLoaded;
 
 		// As the editor plays a level's scene: the level loads first, its zone finds no game and loads the first scene,
 		// whose objects the start makes; the game boots and starts its run in that level.
 		SceneManager.LoadScene(npcs == null ? "Scenes/Forest_Common_01" : "Scenes/MainHome");
-		TestWorld.NewProcess();
 		Program.BuildFirstScene();
 		Until(() => CombatFieldInfo.instance != null && CombatFieldInfo.instance.curZone == zone && zone != null, 900);
 		Until(() => CombatFieldInfo.instance.canShowExitHint, 300);

@@ -43,9 +43,23 @@ static class TestWorld
 		}
 	}
 
-	// A launch is a new process: no data loaded yet, and the skin slots that the boot registers are not there yet.
+	// A first start on device-A of APK 1_0_0, over the shipped tables: no saves yet. Returns persistentDataPath.
+	public static string FirstStart()
+	{
+		string folder = LoadTables();
+		StandInSettings.Set("SystemInfo.deviceUniqueIdentifier", "device-A");
+		Config.curAPKVer = "1_0_0";
+		if (Directory.Exists(Config.RuntimeData_PersistentPath)) Directory.Delete(Config.RuntimeData_PersistentPath, true);
+		RuntimeDataManager.isRemoveSaveData = false;
+		return folder;
+	}
+
+	// A launch is a new process: no scene that other tests left, not yet connected, no data loaded yet, and the skin
+	// slots that the boot registers are not there yet.
 	public static void NewProcess()
 	{
+		ClearScene();
+		PhotonNetwork.offlineMode = false;
 		DataManager.isInit = false;
 		((System.Collections.IDictionary)typeof(SetSkin).GetField("slotDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 	}
