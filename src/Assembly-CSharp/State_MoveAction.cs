@@ -110,6 +110,8 @@ public class State_MoveAction : BaseState
 		else
 		{
 			isPlayOtherAnim = false;
+			roleOwner.modelManager.aniController.state.SetAnimation(0, idleAnim, true);
+			isPlayingRun = false;
 		}
 		
 	}
