@@ -235,6 +235,7 @@ public class UI_CombatField : MonoBehaviour
                 txt = GetIceDamageGO();
                 break;
             case DMGResult.ENUM_DMG_Type.E_Melee:
+            default:
                 txt = isCrit ? GetCritDamageGO() : GetDamageGO();
                 break;
         }
