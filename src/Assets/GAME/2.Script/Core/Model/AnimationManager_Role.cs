@@ -238,14 +238,19 @@ public class RoleEquipmentManager
 						for (int j = 0; j < eList.Length; j++) {
 							int eSelf = Fun.GetInt (eList [j]);
 
-							valid = false;
+							bool found = false;
 
 							if (roleOwner.equipManager.weaponData != null && roleOwner.equipManager.weaponData.equipId == eSelf) {
-								valid = true;
+								found = true;
 							}
 
 							if (roleOwner.equipManager.armorData != null && roleOwner.equipManager.armorData.equipId == eSelf) {
-								valid = true;
+								found = true;
+							}
+
+							if (!found) {
+								valid = false;
+								break;
 							}
 						}
 
