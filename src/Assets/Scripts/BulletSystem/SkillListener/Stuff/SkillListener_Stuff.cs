@@ -7,6 +7,7 @@ public class SkillListener_Stuff : BaseSkillListener
 	private int backCount;
 
 	private List<CombatRole> summonRoleList = new List<CombatRole>();
+	private List<CombatRole> spiderRoleList = new List<CombatRole>();
 
 	public override void SetOwner(CombatRole_ModelManager o)
 	{
@@ -162,6 +163,7 @@ public class SkillListener_Stuff : BaseSkillListener
 
     public void OnSpawnSpiders()
     {
+        spiderRoleList.Clear();
         int maxCount = 10 - summonRoleList.Count;
         if (maxCount > 5)
         {
@@ -188,6 +190,7 @@ public class SkillListener_Stuff : BaseSkillListener
                 weaponCsvID = 20202003;
             }
             CombatRole newRole = Skill_SpawnRole(roleCsvID, weaponCsvID, aiCsvID, 102, new Vector3(spawnPos.x, spawnPos.y, spawnPos.y), roleOwner.teamType);
+            spiderRoleList.Add(newRole);
             newRole.Event_OnDie += OnSummonedRoleDie;
             summonRoleList.Add(newRole);
             newRole.roleStateMachine.ExecuteAnyAnimActionState("Spawn");
@@ -272,15 +275,19 @@ public class SkillListener_Stuff : BaseSkillListener
                 summonRoleList.RemoveAt(i);
             }
         }
-        backCount--;
-        if (backCount <= 0)
+        if (spiderRoleList.Remove(role))
         {
-            roleOwner.ExecuteAnyAnimActionStateNetwork("attack1_2");
+            backCount--;
+            if (backCount <= 0)
+            {
+                roleOwner.ExecuteAnyAnimActionStateNetwork("attack1_2");
+            }
         }
     }
 
     public void OnSpawnSpiderFinished()
     {
+        spiderRoleList.Clear();
         OnStopSpawnEffect();
         StopAllCoroutines();
         for (int i = 0; i < roleOwner.aiManager.aiItemList.Count; i++)
