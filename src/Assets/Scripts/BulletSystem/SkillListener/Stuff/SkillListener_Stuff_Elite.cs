@@ -8,6 +8,7 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
     private int backCount;
 
     private List<CombatRole> summonRoleList = new List<CombatRole>();
+    private List<CombatRole> spiderRoleList = new List<CombatRole>();
 
     public override void SetOwner(CombatRole_ModelManager o)
     {
@@ -178,6 +179,7 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
 
     public void OnSpawnSpiders()
     {
+        spiderRoleList.Clear();
         int maxCount = 10 - summonRoleList.Count;
         if (maxCount > 5)
         {
@@ -204,6 +206,7 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
                 weaponCsvID = 20202003;
             }
             CombatRole newRole = Skill_SpawnRole(roleCsvID, weaponCsvID, aiCsvID, 102, new Vector3(spawnPos.x, spawnPos.y, spawnPos.y), roleOwner.teamType);
+            spiderRoleList.Add(newRole);
             newRole.Event_OnDie += OnSummonedRoleDie;
             summonRoleList.Add(newRole);
             newRole.roleStateMachine.ExecuteAnyAnimActionState("Spawn");
@@ -288,15 +291,19 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
                 summonRoleList.RemoveAt(i);
             }
         }
-        backCount--;
-        if (backCount <= 0)
+        if (spiderRoleList.Remove(role))
         {
-            roleOwner.ExecuteAnyAnimActionStateNetwork("attack1_2");
+            backCount--;
+            if (backCount <= 0)
+            {
+                roleOwner.ExecuteAnyAnimActionStateNetwork("attack1_2");
+            }
         }
     }
 
     public void OnSpawnSpiderFinished()
     {
+        spiderRoleList.Clear();
         OnStopSpawnEffect();
         StopAllCoroutines();
         for (int i = 0; i < roleOwner.aiManager.aiItemList.Count; i++)
