@@ -42,6 +42,9 @@ public class CombatField_ZoneData
         {
             for (int i = 0; i < CombatFieldInfo.instance.curZone.blockerList.Count; i++)
             {
+                if (CombatFieldInfo.instance.curZone.blockerList[i] == null)
+                    continue;
+
                 CombatFieldInfo.instance.curZone.blockerList[i].ReCalculateBox();
 
                 if (CombatFieldInfo.instance.curZone.blockerList[i].bodyBox.Contains(pos))
@@ -393,7 +396,7 @@ public class CombatField_ZoneData
         // blocker
         for (int i = 0; i < CombatFieldInfo.instance.curZone.blockerList.Count; i++)
         {
-            if (CombatFieldInfo.instance.curZone.blockerList[i].bodyBox.Contains(outPos))
+            if (CombatFieldInfo.instance.curZone.blockerList[i] != null && CombatFieldInfo.instance.curZone.blockerList[i].bodyBox.Contains(outPos))
             {
                 return pos;
             }
