@@ -85,13 +85,13 @@ public class HotUpdate_AliYun : MonoBehaviour
             int serverLevelVerL = Fun.GetInt(levelServerVerArr[2]);
 
             isLoadExcelData = false;
-            if (serverExcelVerH > localExcelVerH || serverExcelVerM > localExcelVerM || serverExcelVerL > localExcelVerL)
+            if (serverExcelVerH > localExcelVerH || (serverExcelVerH == localExcelVerH && (serverExcelVerM > localExcelVerM || (serverExcelVerM == localExcelVerM && serverExcelVerL > localExcelVerL))))
             {
                 isLoadExcelData = true;
             }
 
             isLoadLevelData = false;
-            if (serverLevelVerH > localLevelVerH || serverLevelVerM > localLevelVerM || serverLevelVerL > localLevelVerL)
+            if (serverLevelVerH > localLevelVerH || (serverLevelVerH == localLevelVerH && (serverLevelVerM > localLevelVerM || (serverLevelVerM == localLevelVerM && serverLevelVerL > localLevelVerL))))
             {
                 isLoadLevelData = true;
             }
@@ -155,7 +155,7 @@ public class HotUpdate_AliYun : MonoBehaviour
 
             bool isNeedUpdate = false;
 
-            if (serverExcelVerH > localExcelVerH || serverExcelVerM > localExcelVerM || serverExcelVerL > localExcelVerL)
+            if (serverExcelVerH > localExcelVerH || (serverExcelVerH == localExcelVerH && (serverExcelVerM > localExcelVerM || (serverExcelVerM == localExcelVerM && serverExcelVerL > localExcelVerL))))
             {
                 isNeedUpdate = true;
             }
@@ -197,13 +197,13 @@ public class HotUpdate_AliYun : MonoBehaviour
                 Debug.Log("Level ver : " + localLevelVer + " :: " + serverLevelVer);
 
                 isLoadExcelData = false;
-            if (serverExcelVerH2 > localExcelVerH2 || serverExcelVerM2 > localExcelVerM2 || serverExcelVerL2 > localExcelVerL2)
+            if (serverExcelVerH2 > localExcelVerH2 || (serverExcelVerH2 == localExcelVerH2 && (serverExcelVerM2 > localExcelVerM2 || (serverExcelVerM2 == localExcelVerM2 && serverExcelVerL2 > localExcelVerL2))))
                 {
                     isLoadExcelData = true;
                 }
 
                 isLoadLevelData = false;
-                if (serverLevelVerH > localLevelVerH || serverLevelVerM > localLevelVerM || serverLevelVerL > localLevelVerL)
+                if (serverLevelVerH > localLevelVerH || (serverLevelVerH == localLevelVerH && (serverLevelVerM > localLevelVerM || (serverLevelVerM == localLevelVerM && serverLevelVerL > localLevelVerL))))
                 {
                     isLoadLevelData = true;
                 }
@@ -446,7 +446,7 @@ public class HotUpdate_AliYun : MonoBehaviour
                     GameStarter.instance.ResetConfig(oldNetworkConfig);
                 }
 
-                GameStarter.networkConfig = www.text;
+                GameStarter.networkConfig = oldNetworkConfig;
                 StartCoroutine(GetTitleNotification(0));
             }
             else
@@ -508,6 +508,12 @@ public class HotUpdate_AliYun : MonoBehaviour
             string path = dirPath;
             path += "/" + zip.Name;
             path = path.Replace("\\", "/");
+
+            string rootPath = Path.GetFullPath(dirPath).Replace("\\", "/").TrimEnd('/') + "/";
+            if (!Path.GetFullPath(path).Replace("\\", "/").StartsWith(rootPath, System.StringComparison.Ordinal))
+            {
+                return;
+            }
 
             if (IsDirectory(path))
             {
