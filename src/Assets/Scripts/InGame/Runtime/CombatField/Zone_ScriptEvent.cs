@@ -15,6 +15,7 @@ public class BaseSceneScript : MonoBehaviour
 	{
 		if (loopCount < 0 || curLoopIdx < loopCount)
 		{
+			++curLoopIdx;
 			OnDoStartSceneScript(); 
 		}
 	}
