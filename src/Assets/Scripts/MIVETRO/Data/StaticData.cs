@@ -248,6 +248,10 @@ public class StaticData_LootItemLib : GameData {
 				}
 				
 				tmp_lootValueRuntime -= temp_lootItem.goldPrice;
+				if(temp_lootItem.goldPrice <= 0)
+				{
+					tmp_lootValueRuntime = 0;
+				}
 
 				// 如果是被动,权重配置中只保留被动项
 				if(temp_lootItem.itemType == EnumDefine.ENUM_ItemType.E_Passive)
@@ -282,6 +286,10 @@ public class StaticData_LootItemLib : GameData {
 					
 					RuntimeDataManager.combatFieldData.ResetRuntimeAttrPassiveCount();
 				}
+			}
+			else
+			{
+				break;
 			}
 		}
 		
