@@ -184,7 +184,7 @@ public class MemHelper
 
 	public static bool GetBytes( string s, ref byte[] b )
 	{
-		if ( b == null || b.Length < 4 )
+		if ( b == null )
 			return false;
 
 		int nStrLength = s.Length / 2;
