@@ -156,6 +156,7 @@ public class RolePassiveItem_HitRoles : RolePassiveItem
         {
             if (isActionProj)
             {
+                isActivedThisFrame = isActivedThisFrame && activeFrameCount == Time.frameCount;
                 activeFrameCount = Time.frameCount;
 
                 isProjTrigger = true;
