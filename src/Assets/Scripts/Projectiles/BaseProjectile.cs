@@ -217,7 +217,8 @@ public class BaseProjectile : Photon.MonoBehaviour
             modelManager.aniController.state.Complete += BaseProjectile_roleAniManager_aniController_state_Complete;
         }
 
-        photonView.RPC("OnProjectileEndNetwork",PhotonTargets.Others);
+        if (photonView.isMine)
+            photonView.RPC("OnProjectileEndNetwork",PhotonTargets.Others);
     }
 
     [PunRPC]
