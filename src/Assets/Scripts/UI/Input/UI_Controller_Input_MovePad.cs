@@ -66,6 +66,11 @@ public class UI_Controller_Input_MovePad : MonoBehaviour ,IPointerUpHandler ,IPo
 	}
 
 
+	void OnDisable()
+	{
+		OnPointerUp(null);
+	}
+
 	public void OnPointerUp(PointerEventData eventData)
 	{
 		eData = null;
