@@ -72,7 +72,7 @@ public class UI_EquipUpgradePanel : MonoBehaviour {
 	public void UpdateItemListByEquipType(EnumDefine.ENUM_EquipType type, bool isForce = false)
 	{
         curShowType = type;
-		if( type == lastType && isForce == false )
+		if( type == lastType && isForce == false && itemList.Count > 0 )
 			return;
 
 		lastType = type;
