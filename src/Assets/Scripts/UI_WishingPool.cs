@@ -31,7 +31,6 @@ public class UI_WishingPool : MonoBehaviour
     //开始祈祷抽取动画
     IEnumerator Start_WishingPool()
     {
-        StartCoroutine(SpawnLoot( 5.0f , true ));
         //先让它自然转一会
         float curLife = 3.0f;
         float curChangeLife = 0.1f; 
@@ -82,6 +81,7 @@ public class UI_WishingPool : MonoBehaviour
             resultIcon.transform.localScale = Vector3.one * size;
             yield return null;
         }
+        StartCoroutine(SpawnLoot( 0.0f , true ));
     }
 
     IEnumerator SpawnLoot( float delay , bool end )
