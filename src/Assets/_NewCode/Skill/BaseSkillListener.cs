@@ -606,10 +606,12 @@ public class BaseSkillListener : MonoBehaviour
                                         int attrId = Fun.GetInt(aRoleStr[2]);
                                         int missionId = Fun.GetInt(aRoleStr[3]);
                                         Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-range.x, range.x), UnityEngine.Random.Range(-range.y, range.y));
-                                        while (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos, false))
+                                        for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos, false); retry++)
                                         {
                                             spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-range.x, range.x), UnityEngine.Random.Range(-range.y, range.y));
                                         }
+                                        if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos, false))
+                                            spawnPos = new Vector2(roleOwner.x, roleOwner.y);
 
                                         CombatRole role = Skill_SpawnRole(roleId, aiId, attrId, missionId, spawnPos, roleOwner.teamType);
                                         if (role != null)
