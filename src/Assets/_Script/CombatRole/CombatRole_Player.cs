@@ -286,6 +286,7 @@ public class CombatRole_Player : CombatRole
         startBottle = Config.BASE_MAXHPBOTTLE;
         doubleChest = 0;
         talentAttrDic.Clear();
+        talentPassiveDic.Clear();
         foreach (KeyValuePair<int, int> kvp in talentDic)
         {
             if (kvp.Value > 0)
@@ -388,7 +389,10 @@ public class CombatRole_Player : CombatRole
                                         mpWhenEnterNewArea += value * curTalentMapValue;
                                         break;
                                     case ENUM_WorldParamType.E_HasKey:
-                                        photonView.RPC("AdjustKeyNetwork", PhotonTargets.All, value * curTalentMapValue);
+                                        if (photonView.isMine)
+                                        {
+                                            photonView.RPC("AdjustKeyNetwork", PhotonTargets.All, value * curTalentMapValue);
+                                        }
                                         break;
                                     case ENUM_WorldParamType.E_StartKey:
                                         startKey += value * curTalentMapValue;
@@ -572,7 +576,7 @@ public class CombatRole_Player : CombatRole
         }
 
         // 离开地图
-        if (CombatFieldInfo.instance.curZone.isActive && PlayerInput.canGetInput && !isDie)
+        if (CombatFieldInfo.instance.curZone != null && CombatFieldInfo.instance.curZone.isActive && PlayerInput.canGetInput && !isDie)
         {
             bool isInStepoutZone = false;
             for (int i = 0; i < CombatFieldInfo.instance.curZone.zoneData.leaveZoneList.Count; i++)
