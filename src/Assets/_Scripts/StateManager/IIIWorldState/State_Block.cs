@@ -90,5 +90,7 @@ public class State_Block : BaseState
             return;
         }
         this.isPlayOtherAnim = false;
+        roleOwner.modelManager.aniController.state.SetAnimation(0, this.blockIdleAnim, true);
+        this.isPlayingRun = false;
     }
 }
