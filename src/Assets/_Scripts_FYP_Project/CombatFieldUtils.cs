@@ -298,7 +298,7 @@ public class CombatFieldUtils {
 
         atkRole.modelManager.RecalculateAttackBox();
         for (int i = 0; i < CombatFieldInfo.instance.curZone.allRoleList.Count; i++) {
-            if (atkRole.teamType == CombatFieldInfo.instance.curZone.allRoleList[i].teamType) {
+            if (CombatFieldInfo.instance.curZone.allRoleList[i] == null || atkRole.teamType == CombatFieldInfo.instance.curZone.allRoleList[i].teamType) {
                 continue;
             }
 
@@ -325,7 +325,7 @@ public class CombatFieldUtils {
 
         atkProj.modelManager.RecalculateAttackBox();
         for (int i = 0; i < CombatFieldInfo.instance.curZone.allRoleList.Count; i++) {
-            if (atkProj.teamType == CombatFieldInfo.instance.curZone.allRoleList[i].teamType) {
+            if (CombatFieldInfo.instance.curZone.allRoleList[i] == null || atkProj.teamType == CombatFieldInfo.instance.curZone.allRoleList[i].teamType) {
                 continue;
             }
 
