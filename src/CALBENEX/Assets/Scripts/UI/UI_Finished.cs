@@ -90,7 +90,7 @@ public class UI_Finished : MonoBehaviour {
 
             UI_PlayerInfo_Detail_PassiveItem detail_PassiveItem = null;
 
-            if(i >= detail_PassiveItemList.Count)
+            if(show_passive_count >= detail_PassiveItemList.Count)
             {
                 detail_PassiveItem = Instantiate(detail_PassiveItemPrefab) as UI_PlayerInfo_Detail_PassiveItem;
                 detail_PassiveItem.transform.SetParent(detail_PassiveRoot);
@@ -100,7 +100,7 @@ public class UI_Finished : MonoBehaviour {
             }
             else
             {
-                detail_PassiveItem = detail_PassiveItemList[i];
+                detail_PassiveItem = detail_PassiveItemList[show_passive_count];
             }
 
             string passiveName = p.passiveManager.passiveList[i].passiveData.passiveName;
@@ -124,7 +124,7 @@ public class UI_Finished : MonoBehaviour {
         detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(584, 200 * (p.passiveManager.passiveList.Count / 2 + (p.passiveManager.passiveList.Count % 2 == 1 ? 1 : 0))));
 
         //删除之前多余的
-        for(int i = detail_PassiveItemList.Count - 1 ; i >= p.passiveManager.passiveList.Count; i--)
+        for(int i = detail_PassiveItemList.Count - 1 ; i >= show_passive_count; i--)
         {
             Destroy(detail_PassiveItemList[i].gameObject);
 
