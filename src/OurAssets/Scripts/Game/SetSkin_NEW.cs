@@ -16,6 +16,7 @@ public class SetSkin : MonoBehaviour
     Spine.Attachment hairMainAttachment, hairTopAttachment, hairBackAttackment, earAttachment;
 
     Dictionary<Skin.AttachmentKeyTuple, Spine.Attachment> mouthAttachmentDic = new Dictionary<Skin.AttachmentKeyTuple,Attachment>();
+    static Dictionary<SlotData, string> mouthSetupNameDic = new Dictionary<SlotData, string>();
 
     public bool isShowMouthForHair = false, isShowMouthForArmor = false;
     public bool isShowEarForHair = false, isShowEarForArmor = false;
@@ -54,6 +55,9 @@ public class SetSkin : MonoBehaviour
                 RemoveAllAttachmentForSlotId(i);
                 if ((isShowMouthForHair && isShowMouthForArmor))
                 {
+                    string setupName;
+                    if (string.IsNullOrEmpty(slot.Data.AttachmentName) && mouthSetupNameDic.TryGetValue(slot.Data, out setupName))
+                        slot.Data.AttachmentName = setupName;
                     foreach (var kv in mouthAttachmentDic)
                     {
                         _skeleton.Skin.Attachments.Add(kv.Key, kv.Value);
@@ -66,6 +70,8 @@ public class SetSkin : MonoBehaviour
                 }
                 else
                 {
+                    if (!string.IsNullOrEmpty(slot.Data.AttachmentName))
+                        mouthSetupNameDic[slot.Data] = slot.Data.AttachmentName;
                     slot.Data.AttachmentName = string.Empty;
                     slot.Attachment = null;
                 }
