@@ -26,6 +26,8 @@ public class SkillListener_VampireLord_Elite : SkillListener_Vampire {
             CombatRole role = Skill_SpawnRole(roleDataID, actorID, weaponID, (int)EnumDefine.ENUM_TeamType.E_CombatCamp02_2, new Vector3(targetPos.x, targetPos.y, targetPos.y), roleOwner.teamType);
             role.Event_OnDie += OnSummonedRoleDie;
             batList.Add(role);
+            roleOwner.Event_OnDie -= OnOwnerDie;
+            roleOwner.Event_OnDie += OnOwnerDie;
             role.roleStateMachine.ExecuteAnyAnimActionState("Spawn");
             role.aiManager.SetTarget(roleOwner.aiManager.targetRole);
             role.aiManager.ResetRecheckRange(float.PositiveInfinity);
