@@ -6,6 +6,7 @@ public class SkillListener_Vampiress: BaseSkillListener
     public override void SetOwner(CombatRole_ModelManager o)
     {
         base.SetOwner(o);
+        roleOwner.Event_OnDie += OnOwnerDie;
 		eventDicNoParam.Add("OnHit_Attack_01", OnHit_Attack_01);
         eventDicNoParam.Add("OnHit_SummonBat", OnHit_SummonBat);
     }
