@@ -133,7 +133,7 @@ public class UI_ItemCrafter_CraftDetail : MonoBehaviour {
 		if (craftList.Length > 0) {
 			for (int i = 0; i < craftList.Length; i++) {
 				string[] data = DataUtils.SplitStringToStringList(craftList[i]);
-				if(data.Length > 2)
+				if(data.Length > 1)
 				{
 					if(data[0].Equals("C"))
 					{
