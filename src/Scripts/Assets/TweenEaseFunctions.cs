@@ -240,6 +240,19 @@ public static class TweenEaseFunctions
 		value -= 1f;
 		return end * (value * value * ((BACK + 1f) * value + BACK) + 1f) + start;
 	}
+
+	public static float easeInOutBack(float start, float end, float value)
+	{
+		end -= start;
+		float s = BACK * 1.525f;
+		value *= 2f;
+		if (value < 1f)
+		{
+			return end * 0.5f * (value * value * ((s + 1f) * value - s)) + start;
+		}
+		value -= 2f;
+		return end * 0.5f * (value * value * ((s + 1f) * value + s) + 2f) + start;
+	}
 	#endregion
 
 	#region Elastic

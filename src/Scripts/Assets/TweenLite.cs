@@ -132,8 +132,8 @@ public class TweenLite
 						v2.y = TweenEaseFunctions.easeInBack (tween.fromeValueV2.y, tween.toValueV2.y, percentage);break;
 					case TweenLiteDesc.EaseType.easeOutBack: v2.x = TweenEaseFunctions.easeOutBack (tween.fromeValueV2.x, tween.toValueV2.x, percentage); 
 						v2.y = TweenEaseFunctions.easeOutBack (tween.fromeValueV2.y, tween.toValueV2.y, percentage);break;
-					case TweenLiteDesc.EaseType.easeInOutBack: v2.x = TweenEaseFunctions.easeInOutElastic (tween.fromeValueV2.x, tween.toValueV2.x, percentage); 
-						v2.y = TweenEaseFunctions.easeInOutElastic (tween.fromeValueV2.y, tween.toValueV2.y, percentage);break;
+					case TweenLiteDesc.EaseType.easeInOutBack: v2.x = TweenEaseFunctions.easeInOutBack (tween.fromeValueV2.x, tween.toValueV2.x, percentage); 
+						v2.y = TweenEaseFunctions.easeInOutBack (tween.fromeValueV2.y, tween.toValueV2.y, percentage);break;
 					case TweenLiteDesc.EaseType.easeInElastic: v2.x = TweenEaseFunctions.easeInElastic (tween.fromeValueV2.x, tween.toValueV2.x, percentage); 
 						v2.y = TweenEaseFunctions.easeInElastic (tween.fromeValueV2.y, tween.toValueV2.y, percentage);break;
 					case TweenLiteDesc.EaseType.easeOutElastic: v2.x = TweenEaseFunctions.easeOutElastic (tween.fromeValueV2.x, tween.toValueV2.x, percentage); 
@@ -172,7 +172,7 @@ public class TweenLite
 					case TweenLiteDesc.EaseType.easeInOutBounce: value = TweenEaseFunctions.easeInOutBounce(tween.fromValue, tween.toValue, percentage); break;
 					case TweenLiteDesc.EaseType.easeInBack: value = TweenEaseFunctions.easeInBack(tween.fromValue, tween.toValue, percentage); break;
 					case TweenLiteDesc.EaseType.easeOutBack: value = TweenEaseFunctions.easeOutBack(tween.fromValue, tween.toValue, percentage); break;
-					case TweenLiteDesc.EaseType.easeInOutBack: value = TweenEaseFunctions.easeInOutElastic(tween.fromValue, tween.toValue, percentage); break;
+					case TweenLiteDesc.EaseType.easeInOutBack: value = TweenEaseFunctions.easeInOutBack(tween.fromValue, tween.toValue, percentage); break;
 					case TweenLiteDesc.EaseType.easeInElastic: value = TweenEaseFunctions.easeInElastic(tween.fromValue, tween.toValue, percentage); break;
 					case TweenLiteDesc.EaseType.easeOutElastic: value = TweenEaseFunctions.easeOutElastic(tween.fromValue, tween.toValue, percentage); break;
 					case TweenLiteDesc.EaseType.easeInOutElastic: value = TweenEaseFunctions.easeInOutElastic(tween.fromValue, tween.toValue, percentage); break;
