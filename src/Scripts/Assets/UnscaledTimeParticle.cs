@@ -13,5 +13,9 @@ public class UnscaledTimeParticle : MonoBehaviour
 		{
 			GetComponent<ParticleSystem>().Simulate (Time.unscaledDeltaTime, true,false);
 		}
+		else if (GetComponent<ParticleSystem>().isPaused)
+		{
+			GetComponent<ParticleSystem>().Play ();
+		}
 	}
 }

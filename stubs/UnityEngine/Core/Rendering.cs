@@ -249,7 +249,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		internal float duration = 1f, simulationSpeed = 1f, playingSince = -1f;
-		internal bool loop = true;
+		internal bool loop = true, paused;
 		internal ParticleSystemMinMaxGradient startColor = Color.white;
 		internal ParticleSystemMinMaxCurve startSize = 1f, startLifetime = 5f, startSpeed = 5f;
 		internal ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
@@ -290,18 +290,19 @@ namespace UnityEngine
 		public EmissionModule emission { get { return new EmissionModule { ps = this }; } }
 		public bool isPlaying { get { return playingSince >= 0f && (loop || Time.time - playingSince < duration); } }
 		public bool isStopped { get { return !isPlaying; } }
+		public bool isPaused { get { return paused; } }
 		public int particleCount { get { return isPlaying ? 1 : 0; } }
 		public float time { get { return isPlaying ? Time.time - playingSince : 0f; } }
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { playingSince = Time.time; if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Play(false); }
+		public void Play(bool withChildren) { playingSince = Time.time; paused = false; if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Play(false); }
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { playingSince = -1f; if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Stop(false); }
+		public void Stop(bool withChildren) { playingSince = -1f; paused = false; if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Stop(false); }
 		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(withChildren); }
-		public void Pause() { }
+		public void Pause() { paused = true; }
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
 		public void Simulate(float t) { }
-		public void Simulate(float t, bool withChildren, bool restart) { }
+		public void Simulate(float t, bool withChildren, bool restart) { paused = true; }
 		public void Emit(int count) { }
 	}
 
