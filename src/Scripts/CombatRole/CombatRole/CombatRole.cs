@@ -778,6 +778,11 @@ public class CombatRole : Photon.MonoBehaviour
 	
 	public virtual void TakeDamageHit(BaseProjectile scrProj, DMGResult dmgResult, Vector2 hitDir)
 	{
+		if(isBeHitCount(hitDir)){
+			roleStateMachine.waitBeHitSate.OnTriggerHit();
+			return;
+		}
+
 		bool isBreakShield = dmgResult.damageValue < 0 && -dmgResult.damageValue > roleAttr.curShield ? true : false;
 
 		TakeDamageOnly(scrProj, dmgResult, hitDir);
