@@ -96,7 +96,9 @@ public class CombatRole_ModelManager : MonoBehaviour {
     public void OnRecycleModel() {
         owner.photonView.RPC("RevemoModelAllEffects", PhotonTargets.All);
         skillListener.DiposeSkillListener();
-        highlightController.StopAllCoroutines();
+        if(highlightController != null) {
+            highlightController.StopAllCoroutines();
+        }
     }
 
     public void OnChangSize(float s) {
