@@ -545,7 +545,7 @@ public class CombatField_Zones : MonoBehaviour {
                 int curTypeLevel = teamDic[allRoleList[i].teamType];
                 if (curTypeLevel <= curLevel) {
                     float distance = Vector2.Distance(pos, allRoleList[i].positionV2);
-                    if (curTypeLevel < curLevel || distance < minDistance) {
+                    if (distance < range && (curTypeLevel < curLevel || distance < minDistance)) {
                         minDistance = distance;
                         targetRole = allRoleList[i];
                         curLevel = curTypeLevel;
@@ -572,7 +572,7 @@ public class CombatField_Zones : MonoBehaviour {
                         int curTypeLevel = typeDic[loot.itemData.itemType];
                         if (curTypeLevel <= curLevel) {
                             float distance = Vector2.Distance(pos, new Vector2(loot.transform.position.x, loot.transform.position.y));
-                            if (curTypeLevel < curLevel || distance < minDistance) {
+                            if (distance < range && (curTypeLevel < curLevel || distance < minDistance)) {
                                 minDistance = distance;
                                 targetLoot = loot;
                                 curLevel = curTypeLevel;
