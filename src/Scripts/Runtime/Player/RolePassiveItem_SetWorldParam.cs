@@ -36,7 +36,9 @@ public class RolePassiveItem_SetWorldParam : RolePassiveItem
 
     public override void AddStack(int s)
     {
+        int prevStack = currentStack;
         base.AddStack(s);
+        s = currentStack - prevStack;
         if (roleOwner is CombatRole_Player)
         {
             CombatRole_Player player = (CombatRole_Player)roleOwner;
