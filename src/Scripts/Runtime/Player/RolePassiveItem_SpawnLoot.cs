@@ -58,7 +58,8 @@ public class RolePassiveItem_SpawnLoot : RolePassiveItem
             {
                 totalValue += spawnItemList[i].y;
             }
-            while (lootValue > 0)
+            int remainingValue = lootValue;
+            while (remainingValue > 0)
             {
                 int rand = Random.Range(0, totalValue);
                 int id = 0;
@@ -74,7 +75,7 @@ public class RolePassiveItem_SpawnLoot : RolePassiveItem
                 if (id > 0)
                 {
                     StaticData_LootItem data = StaticDataManager.lootItemLib.GetLootItemById(id);
-                    lootValue -= data.goldPrice;
+                    remainingValue -= data.goldPrice;
                     CombatFieldUtils.SpawnLoot(data, roleOwner.positionV2);
                 }
                 else
