@@ -36,6 +36,7 @@ public class TrapEmitter_MoveInTrigger : TrapEmitter
                     {
                         Dispose_Trap();
                     }
+                    break;
                 }
             }
         }
