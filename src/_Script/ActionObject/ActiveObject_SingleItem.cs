@@ -126,7 +126,7 @@ public class ActiveObject_SingleItem : ActiveObject_Base {
 	}
 	
     public override void OnRoleActive(CombatRole r) {
-        base.OnRoleActive(role);
+        base.OnRoleActive(r);
 		role = r;
 		if(!isAdSingleItem){
 			GetSingleItem();
