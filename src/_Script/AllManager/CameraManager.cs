@@ -33,9 +33,12 @@ public class CameraEffectControl : MonoBehaviour {
     }
 
     IEnumerator shakeCamera;
+    Vector3 shakeBasePos;
     public void StartCameraShake(float x, float y, float duration) {
-        if (shakeCamera != null)
+        if (shakeCamera != null) {
             StopCoroutine(shakeCamera);
+            CameraManager.instance.combatCamera.transform.localPosition = shakeBasePos;
+        }
 
         shakeCamera = CameraShakeDelay(x, y, duration);
         StartCoroutine(shakeCamera);
@@ -43,6 +46,7 @@ public class CameraEffectControl : MonoBehaviour {
 
     IEnumerator CameraShakeDelay(float x, float y, float duration) {
         Vector3 cameraLocalPos = CameraManager.instance.combatCamera.transform.localPosition;
+        shakeBasePos = cameraLocalPos;
         while (duration > 0) {
             duration -= TimeManager.deltaTime;
             if (TimeManager.deltaTime > 0) {
