@@ -123,13 +123,13 @@ public class HotUpdate : MonoBehaviour
             Debug.Log("Level ver : " + levelLocalVerStr + " :: " + levelServerVerStr);
 
             isLoadExcelData = false;
-            if (serverExcelVerH > localExcelVerH || serverExcelVerM > localExcelVerM || serverExcelVerL > localExcelVerL)
+            if (serverExcelVerH > localExcelVerH || (serverExcelVerH == localExcelVerH && (serverExcelVerM > localExcelVerM || (serverExcelVerM == localExcelVerM && serverExcelVerL > localExcelVerL))))
             {
                 isLoadExcelData = true;
             }
 
             isLoadLevelData = false;
-            if (serverLevelVerH > localLevelVerH || serverLevelVerM > localLevelVerM || serverLevelVerL > localLevelVerL)
+            if (serverLevelVerH > localLevelVerH || (serverLevelVerH == localLevelVerH && (serverLevelVerM > localLevelVerM || (serverLevelVerM == localLevelVerM && serverLevelVerL > localLevelVerL))))
             {
                 isLoadLevelData = true;
             }
@@ -376,6 +376,12 @@ public class HotUpdate : MonoBehaviour
             string path = dirPath;
             path += "/" + zip.Name;
             path = path.Replace("\\", "/");
+
+            string rootPath = Path.GetFullPath(dirPath).Replace("\\", "/").TrimEnd('/') + "/";
+            if (!Path.GetFullPath(path).Replace("\\", "/").StartsWith(rootPath, System.StringComparison.Ordinal))
+            {
+                return;
+            }
 
             if (IsDirectory(path))
             {
