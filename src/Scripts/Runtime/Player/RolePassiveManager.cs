@@ -157,6 +157,10 @@ public class RolePassiveManager
                                     {
                                         finish = true;
                                     }
+                                    if (!finish)
+                                    {
+                                        break;
+                                    }
                                 }
                             }
                         }
