@@ -100,7 +100,10 @@ public class RolePassiveItem_SetWorldParam : RolePassiveItem
                         player.mpWhenEnterNewArea +=pair.Value * s;
                         break;
                     case EnumDefine.ENUM_WorldParamType.E_HasKey:
-                        player.photonView.RPC("AdjustKeyNetwork", PhotonTargets.All, pair.Value*s);
+                        if (player.photonView.isMine)
+                        {
+                            player.photonView.RPC("AdjustKeyNetwork", PhotonTargets.All, pair.Value*s);
+                        }
                         break;
                     case EnumDefine.ENUM_WorldParamType.E_StartKey:
                         player.startKey +=pair.Value * s;
@@ -180,7 +183,10 @@ public class RolePassiveItem_SetWorldParam : RolePassiveItem
                     player.mpWhenEnterNewArea += addValue;
                     break;
                 case EnumDefine.ENUM_WorldParamType.E_HasKey:
-                    player.photonView.RPC("AdjustKeyNetwork", PhotonTargets.All, addValue);
+                    if (player.photonView.isMine)
+                    {
+                        player.photonView.RPC("AdjustKeyNetwork", PhotonTargets.All, addValue);
+                    }
                     break;
                 case EnumDefine.ENUM_WorldParamType.E_StartKey:
                     player.startKey += addValue;
