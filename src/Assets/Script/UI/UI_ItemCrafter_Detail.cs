@@ -100,7 +100,7 @@ public class UI_ItemCrafter_Detail : MonoBehaviour
             for (int i = 0; i < matList.Length; i++)
             {
                 string[] allList = DataUtils.SplitStringToStringList(matList[i]);
-                if (allList.Length > 2 && allList[0].Equals("C"))
+                if (allList.Length > 1 && allList[0].Equals("C"))
                 {
                     needSoulCost = Fun.GetInt(allList[1]);
 
