@@ -23,7 +23,7 @@ public class TrapEmitter_MoveInTrigger : TrapEmitter
 
         for (int i = 0; i < CombatFieldInfo.instance.curZone.allRoleList.Count; i++)
         {
-            if (CombatFieldInfo.instance.curZone.allRoleList[i].teamType == EnumDefine.ENUM_TeamType.E_Ally)
+            if (CombatFieldInfo.instance.curZone.allRoleList[i] != null && CombatFieldInfo.instance.curZone.allRoleList[i].teamType == EnumDefine.ENUM_TeamType.E_Ally)
             {
                 CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.ReCalculateBox();
                 bool hit = Intersection.TestBox2Box2(ref activeZone.bodyBox, ref CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox);
