@@ -326,6 +326,9 @@ public class CombatRole : Photon.MonoBehaviour
 						}
 						StaticData_LootItem resourceItem = StaticDataManager.lootItemLib.GetLootItemById(itemId);
 						resourceDropValue -= resourceItem.goldPrice;
+						if(resourceItem.goldPrice <= 0){
+							resourceDropValue = 0;
+						}
 						break;
 					}else{
 						randIdx -= weightVal;

@@ -76,6 +76,10 @@ public class RolePassiveItem_SpawnLoot : RolePassiveItem
                 {
                     StaticData_LootItem data = StaticDataManager.lootItemLib.GetLootItemById(id);
                     remainingValue -= data.goldPrice;
+                    if (data.goldPrice <= 0)
+                    {
+                        remainingValue = 0;
+                    }
                     CombatFieldUtils.SpawnLoot(data, roleOwner.positionV2);
                 }
                 else
