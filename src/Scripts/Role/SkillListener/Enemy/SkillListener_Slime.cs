@@ -133,10 +133,12 @@ public class SkillListener_Slime : BaseSkillListener {
         if (summonRoleList.Count < 8)
         {
             Vector2 pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-            while (!CombatFieldInfo.instance.curZone.IsActiveAtPos(pos))
+            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(pos); retry++)
             {
                 pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
             }
+            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(pos))
+                pos = new Vector2(roleOwner.x, roleOwner.y);
 
             int roleId = 503001;
             int projId = 20203001;

@@ -54,10 +54,12 @@ public class SkillListener_Stuff : BaseSkillListener
             int weaponCsvID = 20202004;
             int aiCsvID = 1010;
             Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            while (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
+            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos); retry++)
             {
                 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
             }
+            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
+                spawnPos = new Vector2(roleOwner.x, roleOwner.y);
             CombatRole newRole = Skill_SpawnRole(roleCsvID, weaponCsvID, aiCsvID, 102, new Vector3(spawnPos.x, spawnPos.y, spawnPos.y), roleOwner.teamType);
             newRole.Event_OnDie += OnSummonedRoleDie;
             summonRoleList.Add(newRole);
@@ -126,10 +128,12 @@ public class SkillListener_Stuff : BaseSkillListener
         for (int i = 0; i < maxCount; i++)
         {
             Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            while (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
+            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos); retry++)
             {
                 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
             }
+            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
+                spawnPos = new Vector2(roleOwner.x, roleOwner.y);
             int roleCsvID = 502005;
             int weaponCsvID = 20202005;
             int aiCsvID = 1010;
@@ -172,10 +176,12 @@ public class SkillListener_Stuff : BaseSkillListener
         for (int i = 0; i < maxCount; i++)
         {
             Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            while (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
+            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos); retry++)
             {
                 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
             }
+            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
+                spawnPos = new Vector2(roleOwner.x, roleOwner.y);
             int roleCsvID = 502005;
             int weaponCsvID = 20202005;
             int aiCsvID = 1010;

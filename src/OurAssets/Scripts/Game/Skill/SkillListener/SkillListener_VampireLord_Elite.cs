@@ -18,8 +18,10 @@ public class SkillListener_VampireLord_Elite : SkillListener_Vampire {
             leftCount = 1;
         for (int i = 0; i < leftCount; ++i) {
             Vector2 targetPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-5, 5), UnityEngine.Random.Range(-5, 5));
-            while (!CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos))
+            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos); retry++)
                 targetPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-5, 5), UnityEngine.Random.Range(-5, 5));
+            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos))
+                targetPos = new Vector2(roleOwner.x, roleOwner.y);
             int roleDataID = 502001;
             int actorID = 20202001;
             int weaponID = 1007;
