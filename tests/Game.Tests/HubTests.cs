@@ -106,7 +106,9 @@ public class HubTests : IDisposable
 			UIManager.instance.wishingPoolPanel.OnBTNCallback_Confirm();
 			Assert.Equal(500 - Config.WISHINGPOOL_COST, level.player.soul);
 			Assert.Equal(500 - Config.WISHINGPOOL_COST, RuntimeDataManager.worldData.curMainPlayerSoul);
-			level.Frames(200);	// the wish's show, then its loot
+			Time.timeScale = 2f;	// 15 frames a game second, as on a slow phone: the show outlasts its 5 s
+			try { level.Frames(200); }	// the wish's show, then its loot
+			finally { Time.timeScale = 1f; }
 			Assert.True(PlayerInput.canGetInput);
 			List<LootItem> wish = level.zone.activeObjectList.OfType<LootItem>().ToList();
 			Assert.NotEmpty(wish);
