@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // The panels of issue 6 (test-play reward, gift code, player detail, equipment compare, achievement and daily-mission
-// hints), the hub's achievement keeper, and the hub's passive upgrade, item crafting, purchases and cloud save (each
+// hints), the hub's achievement keeper, and the hub's equipment upgrade tabs, passive upgrade, item crafting, purchases and cloud save (each
 // through the panel's own button), each opened by the call the game makes, over the shipped tables and a
 // first start's saves, in a fresh scene of UIManager with its panels and their parts for each test.
 public class PanelsBTests : IDisposable
@@ -301,6 +301,23 @@ public class PanelsBTests : IDisposable
 		UIManager.instance.ShowUI_ShowItemCraft_Craft(1081001);
 		Assert.False(panel.craftGroupGO.activeSelf);
 		Assert.True(panel.cantCraftHintGO.activeSelf);
+	}
+
+	[Fact]
+	public void EquipUpgrade_TheSwordsTab_ListsItsSwordsAgainAfterTheLockedSpearsTab()
+	{
+		UI_EquipUpgradePanel panel = UIManager.instance.equipUpgradepanel;
+		UIManager.instance.ShowUI_EquipUpgrade();
+		int swords = panel.itemList.Count;
+		Assert.NotEqual(0, swords);
+
+		panel.BTNCallback_OnSelectedSpear(true);	// locked: its price, and no items
+		Assert.True(panel.buyWeaponType.gameObject.activeSelf);
+		Assert.Empty(panel.itemList);
+
+		panel.BTNCallback_OnSelectedSword(true);
+		Assert.False(panel.buyWeaponType.gameObject.activeSelf);
+		Assert.Equal(swords, panel.itemList.Count);
 	}
 
 	[Fact]
