@@ -6,8 +6,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The panels of issue 6 (login, talents, co-op room, wheel lottery, monster library), each opened through UIManager
-// as the game opens it, over the shipped tables and a first start's saves, in a scene of UIManager and its panels.
+// The panels of login, talents, co-op room, wheel lottery and monster library, each opened through UIManager as the
+// game opens it, over the shipped tables and a first start's saves, in a scene of UIManager and its panels.
 public class PanelsATests : IDisposable
 {
 	static string persistent;

@@ -6,10 +6,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The panels of issue 6 (test-play reward, gift code, player detail, equipment compare, achievement and daily-mission
-// hints), the hub's achievement keeper, and the hub's equipment upgrade tabs, passive upgrade, item crafting, purchases and cloud save (each
-// through the panel's own button), each opened by the call the game makes, over the shipped tables and a
-// first start's saves, in a fresh scene of UIManager with its panels and their parts for each test.
+// The panels of test-play reward, gift code, player detail, equipment compare, achievement and daily-mission hints,
+// the hub's achievement keeper, and the hub's equipment upgrade tabs, passive upgrade, item crafting, purchases and
+// cloud save (each through the panel's own button), each opened by the call the game makes, over the shipped tables and
+// a first start's saves, in a fresh scene of UIManager with its panels and their parts for each test.
 public class PanelsBTests : IDisposable
 {
 	static string persistent;
