@@ -63,7 +63,7 @@ public class CombatLevelTests
 	[Fact]
 	public void KillingAnEnemy_DropsItsLoot_ThePlayerWalksOverTheGoldAndSouls_AndPicksUpTheOreAndASword()
 	{
-		Vector2[] drops = { new Vector2(1011001, 3), new Vector2(1012001, 2) };	// gold and souls, besides the goblin's own
+		Vector2[] drops = { new Vector2(Config.LOOTID_GOLD, 3), new Vector2(Config.LOOTID_SOUL, 2) };	// besides the goblin's own
 		using (Level level = TestLevel.Open(drops, null, TestLevel.GOBLIN))
 		{
 			CombatRole goblin = Assert.Single(level.Enemies);
@@ -239,9 +239,9 @@ public class CombatLevelTests
 			level.player.OnSetHPBottle(60);
 			float hp = level.player.roleAttr.curHP;
 			int drink = Mathf.CeilToInt(level.player.roleAttr.curMaxHP * 0.1f);
-			UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown("ACTION_USEHPBOTTLE");
-			UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp("ACTION_USEHPBOTTLE");
-			Assert.Equal("ACTION_USEHPBOTTLE", Assert.IsType<State_Action>(level.player.roleStateMachine.CurrentState).actionName);
+			UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown(Config.ACTION_USEHPBOTTLE);
+			UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp(Config.ACTION_USEHPBOTTLE);
+			Assert.Equal(Config.ACTION_USEHPBOTTLE, Assert.IsType<State_Action>(level.player.roleStateMachine.CurrentState).actionName);
 			level.player.modelManager.skillListener.DoActionParam();
 
 			Assert.Equal(hp + drink, level.player.roleAttr.curHP);

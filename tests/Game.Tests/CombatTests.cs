@@ -13,7 +13,7 @@ using Xunit;
 public class CombatTests
 {
 	const int PLAYER = 1001;
-	const int GOBLIN_CHIEF = 2002;
+	const int GOBLIN_CHIEF = TestLevel.GOBLIN_CHIEF;
 	const int FIRE_BALL = 4002;
 
 	static void LoadStaticData()
@@ -176,9 +176,9 @@ public class CombatTests
 		Assert.False(chief.roleStatus.canBreak.curStatus);
 	}
 
-	const int REVIVE_DEBUFF = 2001003;	// Config.BUFF_REVIVEDEBUFF: max HP lowered while it lasts
-	const int UNHITABLE = 2001001;		// Config.BUFF_UNHITABLE: a temporary passive for its duration
-	const int ATK_POTION = 3012000;		// the passive that buff lends
+	const int REVIVE_DEBUFF = Config.BUFF_REVIVEDEBUFF;	// max HP lowered while it lasts
+	const int UNHITABLE = Config.BUFF_UNHITABLE;	// a temporary passive for its duration
+	const int ATK_POTION = Config.PASSIVEID_ATK_LV1;	// the passive that buff lends
 	const int WEAKENING_BLADE = 3064001;	// on hitting roles, gives them the revive debuff
 
 	// A role as MakeRole gives it, with the buff and passive managers that InitRole gives it and the PhotonView that

@@ -63,10 +63,10 @@ public class DataTablesTests
 		Assert.Equal(new Vec2(1, 0), StaticDataManager.talentMapLib.GetTalentMapById(2).mapPos);
 		Assert.Equal("[E_Fire][-0.05][Percent]", StaticDataManager.buffLib.GetBuffById(Config.BUFF_FIRE).param1);
 		Assert.Equal(EnumDefine.ENUM_RoleEffectSlotType.E_Foot, StaticDataManager.buffLib.GetBuffById(Config.BUFF_FIRE).effectSlotType);
-		Assert.Equal(EnumDefine.ENUM_RolePassiveTriggerType.E_OnHitRole, StaticDataManager.passiveLib.GetPassiveById(3063001).triggerType[0]);
+		Assert.Equal(EnumDefine.ENUM_RolePassiveTriggerType.E_OnHitRole, StaticDataManager.passiveLib.GetPassiveById(Config.PASSIVEID_FIRE).triggerType[0]);
 		Assert.Equal(new Rect(0f, -0.5f, 1.5f, 1f), StaticDataManager.roleAIActionItemLib.GetActionItemById(1).activeRange);
 		Assert.Equal("[1081001:1]", StaticDataManager.equipmentLib.GetEquipmentById(50101001).upgradeMaterialList[0]);
-		Assert.Equal(new Vec2(1081001, 1), StaticDataManager.roleLib.GetRoleItemById(2001).resourceLootList[0]);
+		Assert.Equal(new Vec2(1081001, 1), StaticDataManager.roleLib.GetRoleItemById(TestLevel.GOBLIN).resourceLootList[0]);
 		Assert.Equal(new Vec2(1, 9), StaticDataManager.lootItemLib.GetLootItemById(50101001).dropLevel_Normal);
 	}
 
@@ -85,7 +85,7 @@ public class DataTablesTests
 			Assert.True(role.lootId == 0 || StaticDataManager.lootWeightLib.GetLootWeightItemById(role.lootId) != null);
 			Assert.NotEqual(role._roleName, role.roleName);
 		}
-		Assert.Equal(2, StaticDataManager.roleAILib.GetRoleAIItemById(1000001).skillItems.Length);
+		Assert.Equal(2, StaticDataManager.roleAILib.GetRoleAIItemById(TestLevel.GOBLIN_AI).skillItems.Length);
 		foreach (StaticData_RoleAIActionItem action in StaticDataManager.roleAIActionItemLib.aiActionItemList)
 		{
 			Assert.NotNull(StaticDataManager.skillLib.GetSkillById(action.skillId));
@@ -120,7 +120,7 @@ public class DataTablesTests
 		}
 		Assert.Equal("Healing potion", StaticDataManager.lootItemLib.GetLootItemById(Config.ITEMID_HPBOTTLE).itemName);
 		RuntimeDataManager.InitRuntimeData();	// the fire blade's text takes its star's chance from the player's level
-		Assert.Equal(StaticDataManager.passiveLib.GetPassiveById(3063001).passiveDes, StaticDataManager.lootItemLib.GetLootItemById(Config.ITEMID_FIRESCROLL).itemDes);
+		Assert.Equal(StaticDataManager.passiveLib.GetPassiveById(Config.PASSIVEID_FIRE).passiveDes, StaticDataManager.lootItemLib.GetLootItemById(Config.ITEMID_FIRESCROLL).itemDes);
 
 		// the talent map, the scenes the run picks from, and the start's hair styles
 		foreach (StaticData_TalentMapItem node in StaticDataManager.talentMapLib.talentMapList)

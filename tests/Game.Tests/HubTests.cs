@@ -71,7 +71,7 @@ public class HubTests : IDisposable
 				level.Frames(31);
 				Assert.Equal(Config.DAILYREWARD_COUNT, level.player.soul);
 				Assert.Equal(Config.DAILYREWARD_COUNT, RuntimeDataManager.worldData.curMainPlayerSoul);
-				Assert.Contains(Bubbles(), b => b.StartsWith("You got 300 souls. Next in "));
+				Assert.Contains(Bubbles(), b => b.StartsWith("You got " + Config.DAILYREWARD_COUNT + " souls. Next in "));
 
 				level.Move(Vector2.left, 3);
 				level.Pick();

@@ -119,7 +119,7 @@ public class PanelsATests : IDisposable
 	{
 		RuntimeDataManager.worldData.UpdateKDData(new List<RuntimeData_WorldData_KDData>
 		{
-			new RuntimeData_WorldData_KDData { roleId = 2001, killCount = 3, bekilledCount = 1 },
+			new RuntimeData_WorldData_KDData { roleId = TestLevel.GOBLIN, killCount = 3, bekilledCount = 1 },
 		});
 
 		UIManager.instance.ShowUI_MonsterLib();
@@ -127,13 +127,13 @@ public class PanelsATests : IDisposable
 		UI_MonsterLib_Manager panel = UIManager.instance.monsterLibPanel;
 		Assert.True(panel.gameObject.activeSelf);
 		List<UI_MonsterLibItem> shown = panel.monsterItemList.Where(i => i.gameObject.activeSelf).ToList();
-		Assert.Equal(new[] { 2001, 2002, 3001 }, shown.Select(i => i.curData.roleId).OrderBy(id => id));	// the hero is no monster
+		Assert.Equal(new[] { TestLevel.GOBLIN, TestLevel.GOBLIN_CHIEF, 3001 }, shown.Select(i => i.curData.roleId).OrderBy(id => id));	// the hero is no monster
 		Assert.Equal("1/3", panel.monsterCountText.text);
-		UI_MonsterLibItem goblin = shown.First(i => i.curData.roleId == 2001);
+		UI_MonsterLibItem goblin = shown.First(i => i.curData.roleId == TestLevel.GOBLIN);
 		Assert.Equal("Goblin", goblin.nameText.text);
 		Assert.Equal("3", goblin.killCountText.text);
 		Assert.False(goblin.unknownGO.activeSelf);
-		UI_MonsterLibItem chief = shown.First(i => i.curData.roleId == 2002);
+		UI_MonsterLibItem chief = shown.First(i => i.curData.roleId == TestLevel.GOBLIN_CHIEF);
 		Assert.Equal("???", chief.nameText.text);
 		Assert.Equal("0", chief.killCountText.text);
 		Assert.True(chief.unknownGO.activeSelf);

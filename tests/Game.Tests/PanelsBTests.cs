@@ -114,10 +114,10 @@ public class PanelsBTests : IDisposable
 	public void PlayerDetail_ShowsAttributesEquipmentAndPassives()
 	{
 		RolePassiveItem fireBlade = new RolePassiveItem();
-		fireBlade.InitPassiveItem(mainPlayer, StaticDataManager.passiveLib.GetPassiveById(3063001));
+		fireBlade.InitPassiveItem(mainPlayer, StaticDataManager.passiveLib.GetPassiveById(Config.PASSIVEID_FIRE));
 		mainPlayer.passiveManager.passiveList.Add(fireBlade);
 		RolePassiveItem heartStone = new RolePassiveItem();
-		heartStone.InitPassiveItem(mainPlayer, StaticDataManager.passiveLib.GetPassiveById(3990001));
+		heartStone.InitPassiveItem(mainPlayer, StaticDataManager.passiveLib.GetPassiveById(Config.PASSIVEID_HEART_LV1));
 		mainPlayer.passiveManager.tempPassiveList.Add(heartStone);
 
 		UI_PlayerDetailInfoPanel panel = UIManager.instance.combatfieldPanel.playerDetailPanel;
@@ -246,10 +246,10 @@ public class PanelsBTests : IDisposable
 		RuntimeDataManager.resouceItemData.AddResource(1081002, 1);
 
 		UIManager.instance.ShowUI_PassiveUpgrade();
-		UI_PassiveUpgrade_Item fireBlade = panel.passiveItemList.Single(i => i.curData != null && i.curData.passiveId == 3063001);
+		UI_PassiveUpgrade_Item fireBlade = panel.passiveItemList.Single(i => i.curData != null && i.curData.passiveId == Config.PASSIVEID_FIRE);
 		Assert.True(fireBlade.canUpgradeIcon.gameObject.activeSelf);
 		Assert.Equal("Hits may set foes on fire (30%)", fireBlade.passiveDesText.text);
-		Assert.Equal("????????????", panel.passiveItemList.Single(i => i.curData != null && i.curData.passiveId == 3063002).passiveNameText.text);
+		Assert.Equal("????????????", panel.passiveItemList.Single(i => i.curData != null && i.curData.passiveId == Config.PASSIVEID_POISON).passiveNameText.text);
 
 		fireBlade.OnBTNCalback_ConfirmUpgrade();
 		Assert.True(panel.passiveUpgradeConfirmPanel.activeSelf);
@@ -260,7 +260,7 @@ public class PanelsBTests : IDisposable
 
 		panel.BTNCallback_OnUpgrade();
 
-		Assert.Equal(1, RuntimeDataManager.passiveData.GetPassiveLevel(3063001));
+		Assert.Equal(1, RuntimeDataManager.passiveData.GetPassiveLevel(Config.PASSIVEID_FIRE));
 		Assert.Equal(50, mainPlayer.soul);
 		Assert.Equal(0, RuntimeDataManager.resouceItemData.GetResourceCount(1081002));
 		Assert.False(panel.passiveUpgradeConfirmPanel.activeSelf);
