@@ -161,7 +161,7 @@ public static class PhotonNetwork
 			return null;
 		}
 		foreach (PhotonView view in prefabViews) view.SetForCopy(PhotonView.NextViewId(), ownerId);
-		GameObject go = (GameObject)Object.Instantiate(prefab, position, rotation);
+		GameObject go = Object.Instantiate(prefab, position, rotation);
 		foreach (PhotonView view in prefabViews) view.SetForCopy(0, 0);
 		return go;
 	}

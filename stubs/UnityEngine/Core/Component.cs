@@ -89,15 +89,14 @@ namespace UnityEngine
 		{
 			System.Reflection.MethodInfo m = Messenger.FindMethod(GetType(), methodName, value);
 			object[] args = m.GetParameters().Length == 0 ? null : new[] { Messenger.ConvertArg(value, m.GetParameters()[0].ParameterType) };
-			IEnumerator routine = (IEnumerator)m.Invoke(this, args);
-			Coroutine c = StartCoroutine(routine);
+			Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, args));
 			if (c != null) c.methodName = methodName;
 			return c;
 		}
 		public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutine(this, routine); }
 		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutine(this, methodName); }
-		public void StopAllCoroutines() { PlayerLoop.StopCoroutine(this, (object)null); }
+		public void StopAllCoroutines() { PlayerLoop.StopCoroutine(this, null); }
 
 		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }

@@ -132,8 +132,7 @@ namespace UnityEngine
 			foreach (Component c in src.components)
 			{
 				if (c is Transform) continue;
-				Component cc = copy.AddComponentSilently(c.GetType());
-				map[c] = cc;
+				map[c] = copy.AddComponentSilently(c.GetType());
 			}
 			foreach (Transform child in src.transform.children)
 			{

@@ -138,7 +138,7 @@ namespace UnityEngine
 			if (c is Behaviour b && b.live) { b.live = false; SendLifecycle(b, "OnDisable"); }
 			if (c.awoken && !(c is Transform)) SendLifecycle(c, "OnDestroy");
 			c.destroyed = true;
-			if (c is MonoBehaviour mb) { StopCoroutine(mb, (object)null); CancelInvoke(mb, null); }
+			if (c is MonoBehaviour mb) { StopCoroutine(mb, null); CancelInvoke(mb, null); }
 		}
 
 		// Loading a level: every object not kept by DontDestroyOnLoad goes.

@@ -121,7 +121,7 @@ namespace UnityEngine
 			else f.SetValue(c, t == typeof(string) ? value : Newtonsoft.Json.JsonConvert.DeserializeObject(value, t));
 		}
 
-		static object PartOf(GameObject go, Type t) { return t == typeof(GameObject) ? (object)go : go.GetComponent(t); }
+		static object PartOf(GameObject go, Type t) { return t == typeof(GameObject) ? go : go.GetComponent(t); }
 
 		// The element type of an array or a List<>; null for any other type.
 		static Type ElementType(Type t)
