@@ -156,7 +156,7 @@ public class ActiveObject_SingleItem : ActiveObject_Base {
 				(!isGoldPrice && player.soul >= (itemData.soulPrice* CombatFieldInfo.instance.mainPlayer.shopDiscount / 100)))){
 	            SetActive(false);
 	            MultiPlay_Logic.instance.photonView.RPC("OnActiveSingleItem", 
-	                                                    PhotonTargets.MasterClient, role.photonView.viewID, photonView.viewID, ((CombatRole_Player)player).shopDiscount);
+	                                                    PhotonTargets.MasterClient, role.photonView.viewID, photonView.viewID, player.shopDiscount);
 	            
 				if(isNeedBuy){
 					if (isGoldPrice) {

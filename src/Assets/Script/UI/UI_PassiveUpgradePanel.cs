@@ -33,7 +33,7 @@ public class UI_PassiveUpgradePanel : MonoBehaviour
         UI_PassiveUpgrade_Item tempComp = null;
         for (int i = 0; i < 30; i++)
         {
-            tempComp = Instantiate(passiveItemPrefab) as UI_PassiveUpgrade_Item;
+            tempComp = Instantiate(passiveItemPrefab);
             tempComp.transform.SetParent(passiveItemRoot);
             tempComp.transform.localScale = Vector3.one;
             passiveItemList.Add(tempComp);

@@ -64,7 +64,7 @@ public class ObjectPool : MonoBehaviour
 
 	Transform CreateRes(string resPath)
 	{
-		GameObject go = (GameObject)Instantiate(GetPrefab(resPath));
+		GameObject go = Instantiate(GetPrefab(resPath));
 		resPathDic.Add(go.transform, resPath);
 		return go.transform;
 	}

@@ -76,7 +76,7 @@ public class CombatRole_Highlight : MonoBehaviour {
 
 	IEnumerator StartBlink(Color c, float duration, int count)
 	{
-		float fadeInTime = (float)duration / (float)count * 0.5f;
+		float fadeInTime = duration / count * 0.5f;
 		float fadeOutTime = fadeInTime;
 
 		float curFadeInTime = 0;

@@ -43,7 +43,7 @@ public class RolePassiveItem_AddBuffByTime : RolePassiveItem
             {
                 for (int i = 0; i < buffList.Count; i++)
                 {
-                    CombatFieldUtils.AddBuff(this.roleOwner, this.roleOwner, buffList[i].x, (int)buffList[i].y);
+                    CombatFieldUtils.AddBuff(this.roleOwner, this.roleOwner, buffList[i].x, buffList[i].y);
                 }
             }
         }
@@ -56,7 +56,7 @@ public class RolePassiveItem_AddBuffByTime : RolePassiveItem
         //先去除buff
         for (int i = 0; i < buffList.Count; i++)
         {
-            this.roleOwner.photonView.RPC("RemoveBuffByIdNetwork", PhotonTargets.All, (int)buffList[i].x);
+            this.roleOwner.photonView.RPC("RemoveBuffByIdNetwork", PhotonTargets.All, buffList[i].x);
         }
 
         if(addBuffCooldown < 0.0f)
@@ -72,7 +72,7 @@ public class RolePassiveItem_AddBuffByTime : RolePassiveItem
         //先去除buff
         for (int i = 0; i < buffList.Count; i++)
         {
-            this.roleOwner.photonView.RPC("RemoveBuffByIdNetwork", PhotonTargets.All, (int)buffList[i].x);
+            this.roleOwner.photonView.RPC("RemoveBuffByIdNetwork", PhotonTargets.All, buffList[i].x);
         }
     }
 
