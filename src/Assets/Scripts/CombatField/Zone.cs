@@ -125,8 +125,8 @@ public class CombatField_ZoneData
 
 			for (int i = 0; i < unactiveAreaList.Count; i++)
 			{
-                bool a = Intersection.TestBox2Box2(ref unactiveAreaList[i].areaBox, ref temBodyBox);
-				if (a)
+                bool isOverlapping = Intersection.TestBox2Box2(ref unactiveAreaList[i].areaBox, ref temBodyBox);
+				if (isOverlapping)
 				{
                     isInInactiveArea = true;
                     RecalculateDir(ref unactiveAreaList[i].areaBox, ref role.modelManager.bodySize.bodyBox, ref temDir);
@@ -138,8 +138,8 @@ public class CombatField_ZoneData
             Vector2 testPos1 = new Vector2(role.position.x, role.position.y) + temDir;
 			for (int i = 0; i < unactiveAreaList.Count; i++)
 			{
-				bool boo = unactiveAreaList[i].areaBox.Contains(testPos1);
-				if (boo)
+				bool isInside = unactiveAreaList[i].areaBox.Contains(testPos1);
+				if (isInside)
 				{
                     isInInactiveArea = true;
 					RecalculateDir(ref unactiveAreaList[i].areaBox, (Vector2)role.position, ref temDir);
@@ -183,8 +183,8 @@ public class CombatField_ZoneData
 				{
 					CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.RecalculateBodyBox(false, true, false);
 
-                    bool a = Intersection.TestBox2Box2(ref CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox, ref temBodyBox);
-					if (a)
+                    bool isOverlapping = Intersection.TestBox2Box2(ref CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox, ref temBodyBox);
+					if (isOverlapping)
 					{
                         isInInactiveArea = true;
                         RecalculateDir(ref CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox, ref role.modelManager.bodySize.bodyBox, ref temDir);
@@ -204,8 +204,8 @@ public class CombatField_ZoneData
 				{
 					CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.RecalculateBodyBox(false, true, false);
 
-					bool boo = CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox.Contains(testPos2);
-					if (boo)
+					bool isInside = CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox.Contains(testPos2);
+					if (isInside)
 					{
                         isInInactiveArea = true;
 						RecalculateDir(ref CombatFieldInfo.instance.curZone.allRoleList[i].modelManager.bodySize.bodyBox, (Vector2)role.position, ref temDir);
@@ -231,8 +231,8 @@ public class CombatField_ZoneData
 
 				CombatFieldInfo.instance.curZone.blockerList[i].ReCalculateBox();
 
-                bool a = Intersection.TestBox2Box2(ref CombatFieldInfo.instance.curZone.blockerList[i].bodyBox, ref temBodyBox);
-				if (a)
+                bool isOverlapping = Intersection.TestBox2Box2(ref CombatFieldInfo.instance.curZone.blockerList[i].bodyBox, ref temBodyBox);
+				if (isOverlapping)
 				{
                     isInInactiveArea = true;
                     RecalculateDir(ref CombatFieldInfo.instance.curZone.blockerList[i].bodyBox, ref role.modelManager.bodySize.bodyBox, ref temDir);
@@ -254,8 +254,8 @@ public class CombatField_ZoneData
 
 				CombatFieldInfo.instance.curZone.blockerList[i].ReCalculateBox();
 
-				bool boo = CombatFieldInfo.instance.curZone.blockerList[i].bodyBox.Contains(testPos2);
-				if (boo)
+				bool isInside = CombatFieldInfo.instance.curZone.blockerList[i].bodyBox.Contains(testPos2);
+				if (isInside)
 				{
                     isInInactiveArea = true;
 					RecalculateDir(ref CombatFieldInfo.instance.curZone.blockerList[i].bodyBox, (Vector2)role.position, ref temDir);
@@ -285,8 +285,8 @@ public class CombatField_ZoneData
 				{
 					CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.RecalculateBodyBox(false, true);
 
-                    bool a = Intersection.TestBox2Box2(ref CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.bodySize.bodyBox, ref temBodyBox);
-					if (a)
+                    bool isOverlapping = Intersection.TestBox2Box2(ref CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.bodySize.bodyBox, ref temBodyBox);
+					if (isOverlapping)
 					{
                         isInInactiveArea = true;
                         RecalculateDir(ref CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.bodySize.bodyBox, ref role.modelManager.bodySize.bodyBox, ref temDir);
@@ -309,8 +309,8 @@ public class CombatField_ZoneData
 				{
 					CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.RecalculateBodyBox(false, true);
 
-					bool boo = CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.bodySize.bodyBox.Contains(testPos2);
-					if (boo)
+					bool isInside = CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.bodySize.bodyBox.Contains(testPos2);
+					if (isInside)
 					{
                         isInInactiveArea = true;
 						RecalculateDir(ref CombatFieldInfo.instance.curZone.activeObjectList[i].modelManager.bodySize.bodyBox, (Vector2)role.position, ref temDir);
@@ -330,8 +330,8 @@ public class CombatField_ZoneData
 
 		for (int i = 0; i < activeAreaList.Count; i++)
 		{
-			bool boo = activeAreaList[i].areaBox.Contains(temPos);
-			if (boo)
+			bool isInside = activeAreaList[i].areaBox.Contains(temPos);
+			if (isInside)
             {
                 return temPos;
             }
@@ -420,9 +420,9 @@ public class CombatField_ZoneData
 			if (dir.x != 0)
 			{
 				temBodyBox.Center.x += dir.x;
-                bool boo = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
+                bool isOverlapping = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
 
-				if (boo)
+				if (isOverlapping)
 				{
 					dir.x = Mathf.Max(0, Mathf.Abs(areaBox.Center.x - box.Center.x) - areaBox.Extents.x - box.Extents.x - 0.02f) * (dir.x > 0 ? 1 : -1);
 				}
@@ -432,9 +432,9 @@ public class CombatField_ZoneData
 			if (dir.y != 0)
 			{
 				temBodyBox.Center.y += dir.y;
-				bool boo = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
+				bool isOverlapping = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
 
-				if (boo)
+				if (isOverlapping)
                 {
 					dir.y = Mathf.Max(0, Mathf.Abs(areaBox.Center.y - box.Center.y) - areaBox.Extents.y - box.Extents.y - 0.02f) * (dir.y > 0 ? 1 : -1);
 				}
@@ -446,9 +446,9 @@ public class CombatField_ZoneData
             if (dir.y != 0)
             {
                 temBodyBox.Center.y += dir.y;
-                bool boo = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
+                bool isOverlapping = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
 
-                if (boo)
+                if (isOverlapping)
                 {
 					dir.y = Mathf.Max(0, Mathf.Abs(areaBox.Center.y - box.Center.y) - areaBox.Extents.y - box.Extents.y - 0.02f) * (dir.y > 0 ? 1 : -1);
                 }
@@ -457,9 +457,9 @@ public class CombatField_ZoneData
             if (dir.x != 0)
             {
 				temBodyBox.Center.x += dir.x;
-                bool boo = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
+                bool isOverlapping = Intersection.TestBox2Box2(ref areaBox, ref temBodyBox);
 
-                if (boo)
+                if (isOverlapping)
                 {
 					dir.x = Mathf.Max(0, Mathf.Abs(areaBox.Center.x - box.Center.x) - areaBox.Extents.x - box.Extents.x - 0.02f) * (dir.x > 0 ? 1 : -1);
                 }
@@ -482,9 +482,9 @@ public class CombatField_ZoneData
             if (dir.x != 0)
             {
                 testPos.x += dir.x;
-                bool boo = areaBox.Contains(testPos);
+                bool isInside = areaBox.Contains(testPos);
 
-                if (boo)
+                if (isInside)
                 {
 				    dir.x = (Mathf.Abs(areaBox.Center.x - pos.x) - areaBox.Extents.x - 0.001f) * (dir.x > 0 ? 1 : -1);
                 }
@@ -494,9 +494,9 @@ public class CombatField_ZoneData
             if (dir.y != 0)
             {
                 testPos.y += dir.y;
-                bool boo = areaBox.Contains(testPos);
+                bool isInside = areaBox.Contains(testPos);
 
-                if (boo)
+                if (isInside)
                 {
 					dir.y = (Mathf.Abs(areaBox.Center.y - pos.y) - areaBox.Extents.y - 0.001f) * (dir.y > 0 ? 1 : -1);
                 }
@@ -507,9 +507,9 @@ public class CombatField_ZoneData
             if (dir.y != 0)
             {
                 testPos.y += dir.y;
-                bool boo = areaBox.Contains(testPos);
+                bool isInside = areaBox.Contains(testPos);
 
-                if (boo)
+                if (isInside)
                 {
 					dir.y = (Mathf.Abs(areaBox.Center.y - pos.y) - areaBox.Extents.y - 0.001f) * (dir.y > 0 ? 1 : -1);
                 }
@@ -518,9 +518,9 @@ public class CombatField_ZoneData
             if (dir.x != 0)
             {
                 testPos.x += dir.x;
-                bool boo = areaBox.Contains(testPos);
+                bool isInside = areaBox.Contains(testPos);
 
-                if (boo)
+                if (isInside)
                 {
 					dir.x = (Mathf.Abs(areaBox.Center.x - pos.x) - areaBox.Extents.x - 0.001f) * (dir.x > 0 ? 1 : -1);
                 }
