@@ -124,16 +124,16 @@ public class RolePassiveManager
                         for (int j = 0; j < StaticDataManager.achievementLib.achievementList[i].param1List.Length; j++)
                         {
                             int pasvId = Fun.GetInt(StaticDataManager.achievementLib.achievementList[i].param1List[j]);
-                            bool bb = false;
+                            bool hasPassive = false;
                             for (int k = 0; k < passiveList.Count; k++)
                             {
                                 if (passiveList[k].passiveData.passiveId == pasvId)
                                 {
-                                    bb = true;
+                                    hasPassive = true;
                                     break;
                                 }
                             }
-                            if (!bb)
+                            if (!hasPassive)
                             {
                                 finish = false;
                                 break;
