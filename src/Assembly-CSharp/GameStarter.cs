@@ -182,14 +182,14 @@ public class GameStarter : MonoBehaviour
 			}
 		}
 		
-		string[] Arr1 = DataUtils.SplitStringToStringListBrace(Config.WISHINGPOOL_LOOTSTRING);
-		int tmp1 = 0;
-		for (int curIdx = 0; curIdx < Arr1.Length; curIdx++)
+		string[] wishEntries = DataUtils.SplitStringToStringListBrace(Config.WISHINGPOOL_LOOTSTRING);
+		int totalWeight = 0;
+		for (int curIdx = 0; curIdx < wishEntries.Length; curIdx++)
 		{
-			string[] Arr2 = DataUtils.SplitStringToStringList(Arr1[curIdx]);	// [0] = weight
-			tmp1 += Fun.GetInt(Arr2[0]);
+			string[] entryParts = DataUtils.SplitStringToStringList(wishEntries[curIdx]);	// [0] = weight
+			totalWeight += Fun.GetInt(entryParts[0]);
 		}
-		Config.WISHINGPOOL_TOTALWEIGHT = tmp1;
+		Config.WISHINGPOOL_TOTALWEIGHT = totalWeight;
 	}
 	
 	private IEnumerator PreloadAsset_Data()
