@@ -58,9 +58,9 @@ public class UI_Finished : MonoBehaviour {
 
         lootItemList.Clear();
 
-        int count_renew = 0;
-        int kind_count_renew = 0;
-        CombatRole_Player p = CombatFieldInfo.instance.mainPlayer;
+        int totalItemCount = 0;
+        int itemKindCount = 0;
+        CombatRole_Player mainPlayer = CombatFieldInfo.instance.mainPlayer;
         foreach (var pair in CombatFieldInfo.instance.mainPlayer.inventory.inventoryDic)
         {
             UI_LootItemIcon item = UIUtils.GetLootItem ();
@@ -69,23 +69,23 @@ public class UI_Finished : MonoBehaviour {
             item.UpdateLootItemHas (pair.Key, true, pair.Value);
             lootItemList.Add(item);
 
-            kind_count_renew++;
-            count_renew += pair.Value;
+            itemKindCount++;
+            totalItemCount += pair.Value;
         }
-        inventoryCountText.text = "" + count_renew;
-        lootItemRoot.GetComponent<RectTransform> ().sizeDelta = new Vector2 (966, Mathf.Max(150 * ( kind_count_renew / 7 + 1), 535));
+        inventoryCountText.text = "" + totalItemCount;
+        lootItemRoot.GetComponent<RectTransform> ().sizeDelta = new Vector2 (966, Mathf.Max(150 * ( itemKindCount / 7 + 1), 535));
 
         soulText.text = "" + RuntimeDataManager.combatFieldData.mainPlayerGetSoul;
 
         TalkingDataUtils.SendData_AddSoul_Combat(RuntimeDataManager.combatFieldData.curLevel, RuntimeDataManager.combatFieldData.mainPlayerGetSoul);
 
         int show_passive_count = 0;
-        for(int i = 0 ; i < p.passiveManager.passiveList.Count ; i++)
+        for(int i = 0 ; i < mainPlayer.passiveManager.passiveList.Count ; i++)
         {
-            StaticData_RolePassiveItem pd = p.passiveManager.passiveList[i].passiveData;
-            if (pd.passiveId == 3012002 || pd.passiveId == 3012000 || pd.passiveId == 3012001 || pd.passiveId == 3012003 || pd.passiveId == 3990001 || 
-                pd.passiveId == 3012102 ||  pd.passiveId == 3012100 ||  pd.passiveId == 3012101 ||  pd.passiveId == 3012103 || pd.passiveId == 3990001 ||
-                pd.passiveId == 3012202 ||  pd.passiveId == 3012000 ||   pd.passiveId == 3012201 || pd.passiveId == 3012203 ||  pd.passiveId == 3990002 )
+            StaticData_RolePassiveItem passiveData = mainPlayer.passiveManager.passiveList[i].passiveData;
+            if (passiveData.passiveId == 3012002 || passiveData.passiveId == 3012000 || passiveData.passiveId == 3012001 || passiveData.passiveId == 3012003 || passiveData.passiveId == 3990001 || 
+                passiveData.passiveId == 3012102 ||  passiveData.passiveId == 3012100 ||  passiveData.passiveId == 3012101 ||  passiveData.passiveId == 3012103 || passiveData.passiveId == 3990001 ||
+                passiveData.passiveId == 3012202 ||  passiveData.passiveId == 3012000 ||   passiveData.passiveId == 3012201 || passiveData.passiveId == 3012203 ||  passiveData.passiveId == 3990002 )
                 continue;
 
             UI_PlayerInfo_Detail_PassiveItem detail_PassiveItem = null;
@@ -103,12 +103,12 @@ public class UI_Finished : MonoBehaviour {
                 detail_PassiveItem = detail_PassiveItemList[show_passive_count];
             }
 
-            string passiveName = p.passiveManager.passiveList[i].passiveData.passiveName;
-            string passiveDes = p.passiveManager.passiveList[i].passiveData.passiveDes;
+            string passiveName = mainPlayer.passiveManager.passiveList[i].passiveData.passiveName;
+            string passiveDes = mainPlayer.passiveManager.passiveList[i].passiveData.passiveDes;
 
-            if (p.passiveManager.passiveList[i] is RolePassiveItem_Revive)
+            if (mainPlayer.passiveManager.passiveList[i] is RolePassiveItem_Revive)
             {
-                RolePassiveItem_Revive revive = (RolePassiveItem_Revive)p.passiveManager.passiveList[i];
+                RolePassiveItem_Revive revive = (RolePassiveItem_Revive)mainPlayer.passiveManager.passiveList[i];
 
                 if(revive.isUsedRevive)
                 {
@@ -121,7 +121,7 @@ public class UI_Finished : MonoBehaviour {
             show_passive_count++;
         }
 
-        detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(584, 200 * (p.passiveManager.passiveList.Count / 2 + (p.passiveManager.passiveList.Count % 2 == 1 ? 1 : 0))));
+        detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(584, 200 * (mainPlayer.passiveManager.passiveList.Count / 2 + (mainPlayer.passiveManager.passiveList.Count % 2 == 1 ? 1 : 0))));
 
         //删除之前多余的
         for(int i = detail_PassiveItemList.Count - 1 ; i >= show_passive_count; i--)
