@@ -111,16 +111,16 @@ public class UI_ItemCrafter_Detail : MonoBehaviour
                     }
                     for (int j = 2; j < allList.Length; j++)
                     {
-                        string[] strAfter = allList[j].Split(new char[]{ ':' });
-                        int itemId = Fun.GetInt(strAfter[0]);
-                        int c_count = strAfter.Length > 1 ? Fun.GetInt(strAfter[1]) : 0;
-                        int m_count = RuntimeDataManager.resouceItemData.GetResourceCount(itemId);
-                        if (m_count < c_count)
+                        string[] costParts = allList[j].Split(new char[]{ ':' });
+                        int itemId = Fun.GetInt(costParts[0]);
+                        int costCount = costParts.Length > 1 ? Fun.GetInt(costParts[1]) : 0;
+                        int ownedCount = RuntimeDataManager.resouceItemData.GetResourceCount(itemId);
+                        if (ownedCount < costCount)
                         {
                             canCraft = false;
                             break;
                         }
-                        deleteList.Add(new Vec2(itemId, -c_count));
+                        deleteList.Add(new Vec2(itemId, -costCount));
                     }
                     break;
                 }
