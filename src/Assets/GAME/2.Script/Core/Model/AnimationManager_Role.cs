@@ -47,21 +47,21 @@ public class RoleEquipmentManager
 	public void 						EquipItem(StaticData_EquipItem data, string enchant, float lastSkillTime)
 	{
 		StaticData_EquipItem oriData = null;
-		int na = 0;
+		int equipLevel = 0;
 
 		if (data.equipType == EnumDefine.ENUM_EquipType.E_Armor) {
 			oriData = armorData;
 			armorData = data;
-			na = armorLevel;
+			equipLevel = armorLevel;
 		} else {
 			oriData = weaponData;
 			weaponData = data;
-			na = wpnLevel;
+			equipLevel = wpnLevel;
 		}
 
 		if (oriData != null) {
-			if (!string.IsNullOrEmpty (oriData.attrStr [na])) {
-				string[] attrlist = DataUtils.SplitStringToStringList (oriData.attrStr [na]);
+			if (!string.IsNullOrEmpty (oriData.attrStr [equipLevel])) {
+				string[] attrlist = DataUtils.SplitStringToStringList (oriData.attrStr [equipLevel]);
 				for (int i = 0; i < attrlist.Length; i++) {
 					string[] tStr = attrlist [i].Split (':');
 
@@ -70,10 +70,10 @@ public class RoleEquipmentManager
 				}
 			}
 
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MoveSpeed, -oriData.baseSpeed[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MaxHPValue, -oriData.baseHP[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Crit, -oriData.baseCrit[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Cooldown, oriData.baseCooldown[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MoveSpeed, -oriData.baseSpeed[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MaxHPValue, -oriData.baseHP[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Crit, -oriData.baseCrit[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Cooldown, oriData.baseCooldown[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
 
 			string enStr = wpnEnchant;
 			if (oriData.equipType == EnumDefine.ENUM_EquipType.E_Armor) {
@@ -99,8 +99,8 @@ public class RoleEquipmentManager
 				}
 			}
 
-			if (!string.IsNullOrEmpty (oriData.passiveStr [na])) {
-				string[] passiveList = DataUtils.SplitStringToStringList (oriData.passiveStr [na]);
+			if (!string.IsNullOrEmpty (oriData.passiveStr [equipLevel])) {
+				string[] passiveList = DataUtils.SplitStringToStringList (oriData.passiveStr [equipLevel]);
 				for (int i = 0; i < passiveList.Length; i++) {
 					string[] pStr = passiveList [i].Split (':');
 
@@ -125,20 +125,20 @@ public class RoleEquipmentManager
 		}
 
 		if (data != null) {
-			na = RuntimeDataManager.equipData.GetEquipLevel (data.equipId);
+			equipLevel = RuntimeDataManager.equipData.GetEquipLevel (data.equipId);
 
 			if (data.equipType == EnumDefine.ENUM_EquipType.E_Armor) {
-				armorLevel = na;
+				armorLevel = equipLevel;
 			} else {
-				wpnLevel = na;
+				wpnLevel = equipLevel;
 			}
 
 			if (Event_OnEquipitem != null) {
 				Event_OnEquipitem (data);
 			}
 
-			if (!string.IsNullOrEmpty (data.attrStr [na])) {
-				string[] attrlist = DataUtils.SplitStringToStringList (data.attrStr [na]);
+			if (!string.IsNullOrEmpty (data.attrStr [equipLevel])) {
+				string[] attrlist = DataUtils.SplitStringToStringList (data.attrStr [equipLevel]);
 				for (int i = 0; i < attrlist.Length; i++) {
 					string[] tStr = attrlist [i].Split (':');
 
@@ -147,10 +147,10 @@ public class RoleEquipmentManager
 				}
 			}
 
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MoveSpeed, data.baseSpeed[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MaxHPValue, data.baseHP[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Crit, data.baseCrit[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
-			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Cooldown, -data.baseCooldown[na], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MoveSpeed, data.baseSpeed[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_MaxHPValue, data.baseHP[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Crit, data.baseCrit[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			roleOwner.AdjustAttrNetwork (EnumDefine.ENUM_CombatFieldAttrType.E_Cooldown, -data.baseCooldown[equipLevel], EnumDefine.ENUM_AttrChangeSource.E_Equip);
 
 			if (!string.IsNullOrEmpty (enchant)) {
 				string[] enList = DataUtils.SplitStringToStringList (enchant);
@@ -178,8 +178,8 @@ public class RoleEquipmentManager
 				_wpnEnchant = enchant;
 			}
 
-			if (!string.IsNullOrEmpty (data.passiveStr [na])) {
-				string[] passiveList = DataUtils.SplitStringToStringList (data.passiveStr [na]);
+			if (!string.IsNullOrEmpty (data.passiveStr [equipLevel])) {
+				string[] passiveList = DataUtils.SplitStringToStringList (data.passiveStr [equipLevel]);
 				for (int i = 0; i < passiveList.Length; i++) {
 					string[] pStr = passiveList [i].Split (':');
 
@@ -219,7 +219,7 @@ public class RoleEquipmentManager
 					}
 				}
 
-				roleOwner.AddNewSkill (data.skillDataList [na].skillId, lastSkillTime);
+				roleOwner.AddNewSkill (data.skillDataList [equipLevel].skillId, lastSkillTime);
 
 				if (roleOwner == CombatFieldInfo.instance.mainPlayer) {
 				}
