@@ -79,15 +79,15 @@ public class BaseProjectile : Photon.MonoBehaviour
 
     //開始執行Projectile
     [PunRPC]
-    public virtual void SetOwnerNetwork(EnumDefine.ENUM_TeamType tType, int viewId, float skillAdjust, float atk, bool isC, bool isCE)
+    public virtual void SetOwnerNetwork(EnumDefine.ENUM_TeamType tType, int viewId, float skillAdjust, float atk, bool isCrit, bool isCritEffect)
     {
         //初始化攻擊相關
         PhotonView _targetPV = PhotonView.Find(viewId);
         roleOwner = _targetPV == null ? null : _targetPV.GetComponent<CombatRole>();
         teamType = tType;
         baseATK = atk * skillAdjust;
-        isCrit = isC;
-        isCritEffect = isCE;
+        this.isCrit = isCrit;
+        this.isCritEffect = isCritEffect;
         critBonus = roleOwner == null ? 1.5f : roleOwner.roleAttr.critBonus.current;
         
         isExtraDamage = false;
@@ -97,12 +97,12 @@ public class BaseProjectile : Photon.MonoBehaviour
         modelManager.aniController.state.Event += BaseProjectile_roleAniManager_aniController_state_Event;
     }
 
-    public void InitWithoutOwner(EnumDefine.ENUM_TeamType team, float dmg, bool isc, float cb)
+    public void InitWithoutOwner(EnumDefine.ENUM_TeamType team, float dmg, bool isCrit, float critBonus)
     {
         teamType = team;
         baseATK = dmg;
-        isCrit = isc;
-        critBonus = cb;
+        this.isCrit = isCrit;
+        this.critBonus = critBonus;
         modelManager.SetOwner(this);
         modelManager.OnYChanged(y);
         modelManager.aniController.state.Event += BaseProjectile_roleAniManager_aniController_state_Event;
