@@ -121,13 +121,13 @@ public class BaseProjectile : Photon.MonoBehaviour
     public void SetExtra(DMGResult.ENUM_DMG_Type dType, float adjust, int bId, int bStack, string effectRes)
     {
         isExtraDamage = true;
-        ExtraDamageStruct _eds;
-        _eds = new ExtraDamageStruct();
-        _eds.dmgType = dType;
-        _eds.extraSkillAdjust = adjust;
-        _eds.buffId = bId;
-        _eds.buffStack = bStack;
-        extraDamageList.Add(_eds);
+        ExtraDamageStruct extraDamage;
+        extraDamage = new ExtraDamageStruct();
+        extraDamage.dmgType = dType;
+        extraDamage.extraSkillAdjust = adjust;
+        extraDamage.buffId = bId;
+        extraDamage.buffStack = bStack;
+        extraDamageList.Add(extraDamage);
 
         Transform effObject = ObjectPool.instance.GetObjectByResPath(effectRes, true);
         effObject.transform.position = modelManager.transform.position + new Vector3(0, 0, 0.001f);
@@ -261,9 +261,9 @@ public class BaseProjectile : Photon.MonoBehaviour
             {
                 for (int j = 0; j < extraDamageList.Count; j++)
                 {
-                    DMGResult _dr = DamageCalculator.CalculateDMG(this, hitRoles[i], extraDamageList[j].extraSkillAdjust * skillAdjust, isCrit);
-                    _dr.damageType = extraDamageList[j].dmgType;
-                    hitRoles[i].photonView.RPC("TakeDamageOnlyNetwork", PhotonTargets.All, roleOwner.photonView.viewID, _dr.damageValue, _dr.hitType, _dr.damageType, isMovingRight ? new Vector2(1, 0) : new Vector2(-1, 0));
+                    DMGResult dmgResult = DamageCalculator.CalculateDMG(this, hitRoles[i], extraDamageList[j].extraSkillAdjust * skillAdjust, isCrit);
+                    dmgResult.damageType = extraDamageList[j].dmgType;
+                    hitRoles[i].photonView.RPC("TakeDamageOnlyNetwork", PhotonTargets.All, roleOwner.photonView.viewID, dmgResult.damageValue, dmgResult.hitType, dmgResult.damageType, isMovingRight ? new Vector2(1, 0) : new Vector2(-1, 0));
                     if(hitRoles[i] != null && !hitRoles[i].isDie)
                     {
                         int _addBuff = extraDamageList[j].buffId;
