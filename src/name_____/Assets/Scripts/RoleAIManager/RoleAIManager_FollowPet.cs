@@ -4,8 +4,8 @@ using EnumDefine;
 [System.Serializable]
 public class RoleAIManager_FollowPet : RoleAIManager
 {
-    private CombatRole _fo;
-    public CombatRole followOwner { get { return _fo; } set { _fo = value; } }
+    private CombatRole _followOwner;
+    public CombatRole followOwner { get { return _followOwner; } set { _followOwner = value; } }
     private Vector2 followOffset;
     private LootItem targetLoot;
     private StaticData_LootItem carryItemData;
