@@ -28,19 +28,19 @@ public class RoleAIManager
     protected bool isCheckAction;
     protected float nextCleanTargetTime;
 
-    public void InitAiManager(CombatRole role, StaticData_RoleAIItem aiD)
+    public void InitAiManager(CombatRole role, StaticData_RoleAIItem roleAiData)
     {
         roleOwner = role;
         isAIWorking = false;
         canMove = true;
 
-        _aiData = aiD;
-        alarmRange = aiD.aiAlarmRange;
-        recheckRange = aiD.aiAlarmRange;
-        stupidDelayRange = aiD.stupidCd * Config.AIADJUST_SUTPIDCD;
-        combatCDRange = aiD.combatCd * Config.AIADJUST_COMBATCD;
-        moveCd = aiD.moveCd * Config.AIADJUST_MOVECD;
-        cleanTargetCd = aiD.cleanTargetCd;
+        _aiData = roleAiData;
+        alarmRange = roleAiData.aiAlarmRange;
+        recheckRange = roleAiData.aiAlarmRange;
+        stupidDelayRange = roleAiData.stupidCd * Config.AIADJUST_SUTPIDCD;
+        combatCDRange = roleAiData.combatCd * Config.AIADJUST_COMBATCD;
+        moveCd = roleAiData.moveCd * Config.AIADJUST_MOVECD;
+        cleanTargetCd = roleAiData.cleanTargetCd;
         hadFoundTarget = false;
         if(role.isBoss)
         {
