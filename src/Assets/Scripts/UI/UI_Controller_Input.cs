@@ -184,8 +184,8 @@ public class UI_Controller_Input : MonoBehaviour {
             else
             {
                 starGO.SetActive(true);
-                string[] abc = data.param1.Split(':');
-                int passiveId = Fun.GetInt(abc[0]);
+                string[] paramParts = data.param1.Split(':');
+                int passiveId = Fun.GetInt(paramParts[0]);
                 StaticData_RolePassiveItem passiveData = StaticDataManager.passiveLib.GetPassiveById(passiveId);
                 int passiveLevel = RuntimeDataManager.passiveData.GetPassiveLevel(passiveId);
                 for (int i = 0; i < Mathf.Min(passiveLevel, starList.Count); i++)
