@@ -234,9 +234,9 @@ public class StaticData_BuffLib : GameData
 
             if(ssArr[8].Length > 0)
             {
-                string[] sssArr = DataUtils.SplitStringToStringList(ssArr[8]);
-                tempItem.effectSlotType = (EnumDefine.ENUM_RoleEffectSlotType)System.Enum.Parse(typeof(EnumDefine.ENUM_RoleEffectSlotType), sssArr[0]);
-                tempItem.effectResPath = sssArr[1];
+                string[] effectParts = DataUtils.SplitStringToStringList(ssArr[8]);
+                tempItem.effectSlotType = (EnumDefine.ENUM_RoleEffectSlotType)System.Enum.Parse(typeof(EnumDefine.ENUM_RoleEffectSlotType), effectParts[0]);
+                tempItem.effectResPath = effectParts[1];
             }
             else
             {
