@@ -37,12 +37,12 @@ public class SpawnLootHelper : MonoBehaviour {
 		}
 	}
 
-	public void StartSpawnLoot( List<Vector2> lts ) {
+	public void StartSpawnLoot( List<Vector2> newLoots ) {
 
 		loots.Clear();
-		for( int i=0; i<lts.Count; i++ ) {
-			int lootid = Fun.GetInt( lts[i].x );
-			int val = Fun.GetInt( lts[i].y );
+		for( int i=0; i<newLoots.Count; i++ ) {
+			int lootid = Fun.GetInt( newLoots[i].x );
+			int val = Fun.GetInt( newLoots[i].y );
 			StaticData_LootItem item = StaticDataManager.lootItemLib.GetLootItemById( lootid );
 			if( item.itemType==EnumDefine.ENUM_ItemType.E_EquipWPN
 			   || item.itemType==EnumDefine.ENUM_ItemType.E_EquipArmor ) {
