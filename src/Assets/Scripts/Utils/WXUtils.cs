@@ -38,9 +38,9 @@ public class WXUtils : MonoBehaviour {
           for (int i = 0; i < strArray.Length -1; i++) {
             string[] strArray2 = DataUtils.SplitStringToStringList(strArray[i]);
             if (strArray2.Length >= 3) {
-              CALLBACK efun = (CALLBACK)Enum.Parse(typeof(CALLBACK), strArray2[2]);
-              if (efun != CALLBACK.PayFail && efun != CALLBACK.QueryFail) {
-                orderStateDic.Add(strArray2[0],new WXOrderState(Fun.GetInt(strArray2[1]),efun));
+              CALLBACK payState = (CALLBACK)Enum.Parse(typeof(CALLBACK), strArray2[2]);
+              if (payState != CALLBACK.PayFail && payState != CALLBACK.QueryFail) {
+                orderStateDic.Add(strArray2[0],new WXOrderState(Fun.GetInt(strArray2[1]),payState));
               }
             }
           }
@@ -105,8 +105,8 @@ public class WXUtils : MonoBehaviour {
       }
     }
     
-    private void OnWXPayCallback(CALLBACK efun,string orderId) {
-      switch(efun){
+    private void OnWXPayCallback(CALLBACK payState,string orderId) {
+      switch(payState){
         case CALLBACK.Pay:
           WXUtils.instance.ChangeState(orderId,CALLBACK.Pay);
           break;
