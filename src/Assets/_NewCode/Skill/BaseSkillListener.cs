@@ -697,25 +697,25 @@ public class BaseSkillListener : MonoBehaviour
 
     public void Skill_ShowBoneEffect(int idx, float duration)
     {
-        SkillParticleIdenitfier[] listenr = this.gameObject.GetComponentsInChildren<SkillParticleIdenitfier>(true);
-        for (int i = 0; i < listenr.Length; i++)
+        SkillParticleIdenitfier[] particleIdentifiers = this.gameObject.GetComponentsInChildren<SkillParticleIdenitfier>(true);
+        for (int i = 0; i < particleIdentifiers.Length; i++)
         {
-            if (listenr[i].idx == idx)
+            if (particleIdentifiers[i].idx == idx)
             {
-                listenr[i].gameObject.SetActive(true);
-                listenr[i].StartParticle(duration);
+                particleIdentifiers[i].gameObject.SetActive(true);
+                particleIdentifiers[i].StartParticle(duration);
             }
         }
     }
 
     public void Skill_HideBoneEffect(int idx)
     {
-        SkillParticleIdenitfier[] listenr = this.gameObject.GetComponentsInChildren<SkillParticleIdenitfier>(true);
-        for (int i = 0; i < listenr.Length; i++)
+        SkillParticleIdenitfier[] particleIdentifiers = this.gameObject.GetComponentsInChildren<SkillParticleIdenitfier>(true);
+        for (int i = 0; i < particleIdentifiers.Length; i++)
         {
-            if (listenr[i].idx == idx)
+            if (particleIdentifiers[i].idx == idx)
             {
-                listenr[i].StopParticle();
+                particleIdentifiers[i].StopParticle();
             }
         }
     }
