@@ -12,11 +12,11 @@ public class SelfUnactive : MonoBehaviour
 	void OnEnable()
 	{
 
-		StartCoroutine(DestroyDelay());
+		StartCoroutine(DeactivateDelay());
 	}
 
 	 
-	IEnumerator DestroyDelay()
+	IEnumerator DeactivateDelay()
 	{
 		yield return new WaitForSeconds(selfdestruct_in);
 
