@@ -162,7 +162,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -196,7 +196,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -230,7 +230,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(true);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -264,7 +264,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(true);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -311,7 +311,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(true);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -378,7 +378,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(true);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -412,7 +412,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(true);
@@ -446,7 +446,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -480,7 +480,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -514,7 +514,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -550,7 +550,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -583,7 +583,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -618,7 +618,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -652,7 +652,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(true);
         talentPanel.gameObject.SetActive(false);
@@ -686,7 +686,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -721,7 +721,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -757,7 +757,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -791,7 +791,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -826,7 +826,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -860,7 +860,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -894,7 +894,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -928,7 +928,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -962,7 +962,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -996,7 +996,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -1030,7 +1030,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -1064,7 +1064,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -1099,7 +1099,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -1134,7 +1134,7 @@ public class UIManager : MonoBehaviour {
         loginPanel.gameObject.SetActive(false);
         titlePanel.gameObject.SetActive(false);
         loadingPanel.gameObject.SetActive(false);
-        RemoveCombatFieldPanel();
+        HideCombatFieldPanel();
         pasuePanel.gameObject.SetActive(false);
         finishePanel.gameObject.SetActive(false);
         talentPanel.gameObject.SetActive(false);
@@ -1259,7 +1259,7 @@ public class UIManager : MonoBehaviour {
     }
 
 
-    private void RemoveCombatFieldPanel()
+    private void HideCombatFieldPanel()
     {
         combatfieldPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(10000, 10000);
 
