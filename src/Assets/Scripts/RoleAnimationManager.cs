@@ -28,7 +28,7 @@ public class RoleAnimationManager : MonoBehaviour {
 	public string[] animBlockHitList = new string[]{"Block_Hit"};
 	public string animBlockFinish="BlockFinish";
 
-	public void PlayAnimationByName (int trackId, string actionName, bool isLoop, bool isResetPos = true, int priority = 0,System.Action<float> echo = null) {
+	public void PlayAnimationByName (int trackId, string actionName, bool isLoop, bool isResetPos = true, int priority = 0,System.Action<float> onComplete = null) {
 		if (priority >= curPriority) {
 			curPriority = priority;
 			if (aniController != null) {

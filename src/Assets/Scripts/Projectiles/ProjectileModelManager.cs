@@ -70,8 +70,8 @@ public class ProjectileModelManager : MonoBehaviour
     /// <param name="actionName">動畫名稱</param>
     /// <param name="isLoop">是否循環</param>
     /// <param name="isResetPos">是否先將作圖重置到最初位置，並將所有部件歸位</param>
-    /// <param name="echo">播放完成回調</param>
-    public void PlayAnimation(int trackId,string actionName,bool isLoop, bool isResetPos = true, Action<float> echo = null)
+    /// <param name="onComplete">播放完成回調</param>
+    public void PlayAnimation(int trackId,string actionName,bool isLoop, bool isResetPos = true, Action<float> onComplete = null)
     {
         if (aniController != null)
         {
