@@ -149,11 +149,11 @@ public class UI_Pause : MonoBehaviour
         {
             Image curLogText = GetLogText();
             curLogText.GetComponentInChildren<Text>().text = LogCather.instance.errorOutput[i].log + "[" + LogCather.instance.errorOutput[i].count + "]" + '\n' + '\n' + LogCather.instance.errorOutput[i].stack;
-            string[] showCount = LogCather.instance.errorOutput[i].stack.Split('\n');
+            string[] stackLines = LogCather.instance.errorOutput[i].stack.Split('\n');
             curLogText.rectTransform.sizeDelta = new Vector2(1700, 1000);
-            curLogText.rectTransform.sizeDelta = new Vector2(1700, showCount.Length * 20 + 40);
+            curLogText.rectTransform.sizeDelta = new Vector2(1700, stackLines.Length * 20 + 40);
             curLogText.rectTransform.anchoredPosition = new Vector2(0, -totalHeight);
-            totalHeight += showCount.Length * 20 + 40 + 10;
+            totalHeight += stackLines.Length * 20 + 40 + 10;
         }
 
         logTextPrefab.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1700, totalHeight);
@@ -171,11 +171,11 @@ public class UI_Pause : MonoBehaviour
         {
             Image curLogText = GetLogText();
             curLogText.GetComponentInChildren<Text>().text = LogCather.instance.warningOutput[i].log + "[" + LogCather.instance.warningOutput[i].count + "]" + '\n' + '\n' + LogCather.instance.warningOutput[i].stack;
-            string[] showCount = LogCather.instance.warningOutput[i].stack.Split('\n');
+            string[] stackLines = LogCather.instance.warningOutput[i].stack.Split('\n');
             curLogText.rectTransform.sizeDelta = new Vector2(1700, 1000);
-            curLogText.rectTransform.sizeDelta = new Vector2(1700, showCount.Length * 20 + 40);
+            curLogText.rectTransform.sizeDelta = new Vector2(1700, stackLines.Length * 20 + 40);
             curLogText.rectTransform.anchoredPosition = new Vector2(0, -totalHeight);
-            totalHeight += showCount.Length * 20 + 40 + 10;
+            totalHeight += stackLines.Length * 20 + 40 + 10;
         }
 
         logTextPrefab.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1700, totalHeight);
@@ -193,11 +193,11 @@ public class UI_Pause : MonoBehaviour
         {
             Image curLogText = GetLogText();
             curLogText.GetComponentInChildren<Text>().text = LogCather.instance.logOutput[i].log + "[" + LogCather.instance.logOutput[i].count + "]" + '\n' + '\n' +  LogCather.instance.logOutput[i].stack;
-            string[] showCount = LogCather.instance.logOutput[i].stack.Split('\n');
+            string[] stackLines = LogCather.instance.logOutput[i].stack.Split('\n');
             curLogText.rectTransform.sizeDelta = new Vector2(1700, 1000);
-            curLogText.rectTransform.sizeDelta = new Vector2(1700, showCount.Length * 20 + 40);
+            curLogText.rectTransform.sizeDelta = new Vector2(1700, stackLines.Length * 20 + 40);
             curLogText.rectTransform.anchoredPosition = new Vector2(0, -totalHeight);
-            totalHeight += showCount.Length * 20 + 40 + 10;
+            totalHeight += stackLines.Length * 20 + 40 + 10;
         }
         
         logTextPrefab.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1700, totalHeight);
