@@ -24,12 +24,12 @@ public class UI_PurchasePanel : MonoBehaviour
         if (HotUpdate.instance.platformIdx == Config.PLATFORM_MIGU)
         {
             //秒数
-            DateTime d1 = DateTime.Now;
-            long dateStr = TimeHelp.ConvertDateTimeToInt(d1) / 1000;
-            Debug.Log(dateStr);
+            DateTime now = DateTime.Now;
+            long unixSeconds = TimeHelp.ConvertDateTimeToInt(now) / 1000;
+            Debug.Log(unixSeconds);
 
             MetooPlatformIF.Code.AnyConvert anyConvert = new MetooPlatformIF.Code.AnyConvert();
-            string dateMiGu36 = anyConvert.X2X(dateStr.ToString(), 10, 36);
+            string dateMiGu36 = anyConvert.X2X(unixSeconds.ToString(), 10, 36);
             for (int i = 0; i < 7 - dateMiGu36.Length; i++)          //补充余位0
             {
                 dateMiGu36 = "0" + dateMiGu36;
