@@ -111,10 +111,10 @@ public class SkillListener_GoblinFighter : BaseSkillListener {
 	}
 
 	public void OnHit_GoblinShaman_Skill2_1(){
-		List<CombatRole> l = CombatFieldInfo.instance.curZone.allRoleList;
-		for (int i = 0; i < l.Count; i++) {
-			if (l [i].teamType == roleOwner.teamType) {
-				l [i].TakeDamage (roleOwner.roleAttr.atkBase.current, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Heal, Vector2.zero, true, true, true);
+		List<CombatRole> zoneRoles = CombatFieldInfo.instance.curZone.allRoleList;
+		for (int i = 0; i < zoneRoles.Count; i++) {
+			if (zoneRoles [i].teamType == roleOwner.teamType) {
+				zoneRoles [i].TakeDamage (roleOwner.roleAttr.atkBase.current, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Heal, Vector2.zero, true, true, true);
 			}
 		}
 	}
@@ -123,9 +123,9 @@ public class SkillListener_GoblinFighter : BaseSkillListener {
 		Skill_PlayerSceneEffect ("Effects/Other/Effect_Goblin_Shaman_Disappear",roleOwner.positionV2, 1,1);
 		SetCanBeHit ("false");
 		Vector2 pos = CombatFieldUtils.GetARandomPosAtPos (roleOwner.positionV2, 5, 3);
-		Vector3 vv3 = new Vector3 (pos.x, pos.y, pos.y);
-		roleOwner.position = vv3;
-		roleOwner.modelManager.OnYChanged (vv3.y);
+		Vector3 teleportPos = new Vector3 (pos.x, pos.y, pos.y);
+		roleOwner.position = teleportPos;
+		roleOwner.modelManager.OnYChanged (teleportPos.y);
 		Skill_PlayerSceneEffect ("Effects/Other/Effect_Goblin_Shaman_Appear",roleOwner.positionV2, 0,1);
 	}
 	#endregion
