@@ -239,9 +239,9 @@ public class SkillListener_SkeletonKing_Elite : BaseSkillListener {
             Vector2 dir = (serverTarP - curP).normalized;
             if (Vector2.Distance(serverTarP, curP) > 0.2f)
             {
-                Vector2 tP = curP + dir * TimeManager.deltaTime * 5;
-                roleOwner.position = new Vector3(tP.x, tP.y, tP.y);
-                targetPosMark.transform.position = new Vector3(tP.x, tP.y, tP.y);
+                Vector2 nextPos = curP + dir * TimeManager.deltaTime * 5;
+                roleOwner.position = new Vector3(nextPos.x, nextPos.y, nextPos.y);
+                targetPosMark.transform.position = new Vector3(nextPos.x, nextPos.y, nextPos.y);
             }
         }
     }
