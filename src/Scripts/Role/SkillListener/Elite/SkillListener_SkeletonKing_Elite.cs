@@ -143,13 +143,13 @@ public class SkillListener_SkeletonKing_Elite : BaseSkillListener {
             int roleId = 501001;
             int projId = 20201001;
             int aiId = 1004;
-            int cc = Random.Range(0, 10);
-            if (cc < 2)
+            int roll = Random.Range(0, 10);
+            if (roll < 2)
             {
                 roleId = 501002;
                 projId = 20201002;
             }
-            else if(cc < 4)
+            else if(roll < 4)
             {
                 roleId = 501011;
                 projId = 20201003;

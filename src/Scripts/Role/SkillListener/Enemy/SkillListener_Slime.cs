@@ -143,7 +143,7 @@ public class SkillListener_Slime : BaseSkillListener {
             int roleId = 503001;
             int projId = 20203001;
             int aiId = 1004;
-            int cc = Random.Range(0, 10);
+            int roll = Random.Range(0, 10);
 
 
             CombatRole role = Skill_SpawnRole(roleId, projId, aiId, 102, new Vector3(pos.x, pos.y, pos.y), roleOwner.teamType);
