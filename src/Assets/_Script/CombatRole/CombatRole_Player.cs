@@ -170,10 +170,10 @@ public class CombatRole_Player : CombatRole
         DontDestroyOnLoad(gameObject);
     }
 
-    public void SetPlayerData(float s, string rn)
+    public void SetPlayerData(float speed, string playerName)
     {
-        baseSpeed = s;
-        roleName = rn;
+        baseSpeed = speed;
+        roleName = playerName;
     }
 
     public void SetPlayerHairById(int id)
