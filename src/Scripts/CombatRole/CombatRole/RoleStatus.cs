@@ -24,10 +24,10 @@ public class RoleStatus
 			priority = 0;
 		}
 
-		public void AdjustStatus(bool value, int p){
-			if(p >= priority){
+		public void AdjustStatus(bool value, int newPriority){
+			if(newPriority >= priority){
 				status = value;
-				priority = p;
+				priority = newPriority;
 			}
 		}
 
