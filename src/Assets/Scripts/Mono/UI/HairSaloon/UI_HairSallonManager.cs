@@ -98,9 +98,9 @@ public class UI_HairSallonManager : MonoBehaviour
 		mainCharacter.transform.localScale = Vector3.one*250;
 		mainCharacter.transform.localPosition = new Vector3(0,0,-100);
 
-		Renderer[] es = mainCharacter.gameObject.GetComponentsInChildren<Renderer>();
-		for (int j = 0; j < es.Length; j++) {
-			es[j].sortingLayerName = "foreground";
+		Renderer[] renderers = mainCharacter.gameObject.GetComponentsInChildren<Renderer>();
+		for (int j = 0; j < renderers.Length; j++) {
+			renderers[j].sortingLayerName = "foreground";
 		}
 
 		line_1.gameObject.SetActive(!RuntimeDataManager.worldData.isHairUnlocked);
