@@ -215,7 +215,7 @@ public class GameStarter : MonoBehaviour
 		if (CombatFieldInfo.instance == null)
 		{
 			GameObject playerKit = (GameObject)Resources.Load("PlayerKit");
-			playerKit = (GameObject)Instantiate(playerKit);
+			playerKit = Instantiate(playerKit);
 			DontDestroyOnLoad(playerKit);
 			playerKit.AddComponent<PlayerInput>();
 			UIManager.instance.InitUI();

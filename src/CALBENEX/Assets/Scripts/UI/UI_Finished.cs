@@ -92,7 +92,7 @@ public class UI_Finished : MonoBehaviour {
 
             if(show_passive_count >= detail_PassiveItemList.Count)
             {
-                detail_PassiveItem = Instantiate(detail_PassiveItemPrefab) as UI_PlayerInfo_Detail_PassiveItem;
+                detail_PassiveItem = Instantiate(detail_PassiveItemPrefab);
                 detail_PassiveItem.transform.SetParent(detail_PassiveRoot);
                 detail_PassiveItem.transform.localScale = Vector3.one;
 

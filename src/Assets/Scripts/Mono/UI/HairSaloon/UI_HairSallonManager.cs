@@ -52,7 +52,7 @@ public class UI_HairSallonManager : MonoBehaviour
 
 		inited = true;
 
-		UI_HairSaloon_HairPortrait newPortrait = Object.Instantiate (hairPortraitPrefab) as UI_HairSaloon_HairPortrait;
+		UI_HairSaloon_HairPortrait newPortrait = Object.Instantiate (hairPortraitPrefab);
 		newPortrait.transform.SetParent(hairPortraitRoot);
 		newPortrait.transform.localScale = Vector3.one;
 		newPortrait.transform.localPosition = new Vector3(newPortrait.transform.localPosition.x, newPortrait.transform.localPosition.y, 0);
@@ -63,7 +63,7 @@ public class UI_HairSallonManager : MonoBehaviour
 
 		for (int i = 0; i < StaticDataManager.hairStyleLib.hairStyleList.Length; i++) 
 		{
-			newPortrait = Object.Instantiate (hairPortraitPrefab) as UI_HairSaloon_HairPortrait;
+			newPortrait = Object.Instantiate (hairPortraitPrefab);
 			newPortrait.transform.SetParent(hairPortraitRoot);
 			newPortrait.transform.SetAsLastSibling();
 			newPortrait.transform.localScale = Vector3.one;
@@ -89,7 +89,7 @@ public class UI_HairSallonManager : MonoBehaviour
 		lineValue = Mathf.Max(lineValue,800);
 		hairPortraitRoot.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(hairPortraitRoot.transform.parent.GetComponent<RectTransform>().sizeDelta.x,lineValue);
 
-		GameObject newPlayerGO = (GameObject)Object.Instantiate((GameObject)Resources.Load("Player_Hair"), new Vector3(-100,-100,0), Quaternion.identity);
+		GameObject newPlayerGO = Object.Instantiate((GameObject)Resources.Load("Player_Hair"), new Vector3(-100,-100,0), Quaternion.identity);
 		mainCharacter = newPlayerGO.GetComponent<CombatRole_Player>();
 		newPlayerGO.transform.parent = CombatFieldInfo.instance.transform;
 
