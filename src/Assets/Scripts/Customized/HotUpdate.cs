@@ -123,13 +123,13 @@ public class HotUpdate : MonoBehaviour
             Debug.Log("Level ver : " + levelLocalVerStr + " :: " + levelServerVerStr);
 
             isLoadExcelData = false;
-            if (serverExcelVerH > localExcelVerH || (serverExcelVerH == localExcelVerH && (serverExcelVerM > localExcelVerM || (serverExcelVerM == localExcelVerM && serverExcelVerL > localExcelVerL))))
+            if (IsNewerVersion(serverExcelVerH, serverExcelVerM, serverExcelVerL, localExcelVerH, localExcelVerM, localExcelVerL))
             {
                 isLoadExcelData = true;
             }
 
             isLoadLevelData = false;
-            if (serverLevelVerH > localLevelVerH || (serverLevelVerH == localLevelVerH && (serverLevelVerM > localLevelVerM || (serverLevelVerM == localLevelVerM && serverLevelVerL > localLevelVerL))))
+            if (IsNewerVersion(serverLevelVerH, serverLevelVerM, serverLevelVerL, localLevelVerH, localLevelVerM, localLevelVerL))
             {
                 isLoadLevelData = true;
             }
@@ -425,6 +425,12 @@ public class HotUpdate : MonoBehaviour
                 streamWriter.Close();
             }
         }
+    }
+
+    // A version "H_M_L" is newer when its major part is, or the major parts are equal and its minor part is, and so on.
+    public static bool IsNewerVersion(int h, int m, int l, int otherH, int otherM, int otherL)
+    {
+        return h > otherH || (h == otherH && (m > otherM || (m == otherM && l > otherL)));
     }
 
     static bool IsDirectory(string path)

@@ -85,13 +85,13 @@ public class HotUpdate_AliYun : MonoBehaviour
             int serverLevelVerL = Fun.GetInt(levelServerVerArr[2]);
 
             isLoadExcelData = false;
-            if (serverExcelVerH > localExcelVerH || (serverExcelVerH == localExcelVerH && (serverExcelVerM > localExcelVerM || (serverExcelVerM == localExcelVerM && serverExcelVerL > localExcelVerL))))
+            if (HotUpdate.IsNewerVersion(serverExcelVerH, serverExcelVerM, serverExcelVerL, localExcelVerH, localExcelVerM, localExcelVerL))
             {
                 isLoadExcelData = true;
             }
 
             isLoadLevelData = false;
-            if (serverLevelVerH > localLevelVerH || (serverLevelVerH == localLevelVerH && (serverLevelVerM > localLevelVerM || (serverLevelVerM == localLevelVerM && serverLevelVerL > localLevelVerL))))
+            if (HotUpdate.IsNewerVersion(serverLevelVerH, serverLevelVerM, serverLevelVerL, localLevelVerH, localLevelVerM, localLevelVerL))
             {
                 isLoadLevelData = true;
             }
@@ -155,7 +155,7 @@ public class HotUpdate_AliYun : MonoBehaviour
 
             bool isNeedUpdate = false;
 
-            if (serverExcelVerH > localExcelVerH || (serverExcelVerH == localExcelVerH && (serverExcelVerM > localExcelVerM || (serverExcelVerM == localExcelVerM && serverExcelVerL > localExcelVerL))))
+            if (HotUpdate.IsNewerVersion(serverExcelVerH, serverExcelVerM, serverExcelVerL, localExcelVerH, localExcelVerM, localExcelVerL))
             {
                 isNeedUpdate = true;
             }
@@ -197,13 +197,13 @@ public class HotUpdate_AliYun : MonoBehaviour
                 Debug.Log("Level ver : " + localLevelVer + " :: " + serverLevelVer);
 
                 isLoadExcelData = false;
-            if (serverExcelVerH2 > localExcelVerH2 || (serverExcelVerH2 == localExcelVerH2 && (serverExcelVerM2 > localExcelVerM2 || (serverExcelVerM2 == localExcelVerM2 && serverExcelVerL2 > localExcelVerL2))))
+            if (HotUpdate.IsNewerVersion(serverExcelVerH2, serverExcelVerM2, serverExcelVerL2, localExcelVerH2, localExcelVerM2, localExcelVerL2))
                 {
                     isLoadExcelData = true;
                 }
 
                 isLoadLevelData = false;
-                if (serverLevelVerH > localLevelVerH || (serverLevelVerH == localLevelVerH && (serverLevelVerM > localLevelVerM || (serverLevelVerM == localLevelVerM && serverLevelVerL > localLevelVerL))))
+                if (HotUpdate.IsNewerVersion(serverLevelVerH, serverLevelVerM, serverLevelVerL, localLevelVerH, localLevelVerM, localLevelVerL))
                 {
                     isLoadLevelData = true;
                 }
