@@ -37,13 +37,7 @@ public class SkillListener_SkeletonGroup : BaseSkillListener
 
 	public void OnHit_Mage_Attack2()
 	{
-		Vector2 tarSpawnPos=new Vector2(roleOwner.x,roleOwner.y)+new Vector2(UnityEngine.Random.Range(-2,2),UnityEngine.Random.Range(-2,2));
-		for(int retry=0;retry<5 && CombatFieldInfo.instance.curZone.IsActiveAtPos(tarSpawnPos)==false;retry++)
-		{
-			tarSpawnPos=new Vector2(roleOwner.x,roleOwner.y)+new Vector2(UnityEngine.Random.Range(-2,2),UnityEngine.Random.Range(-2,2));
-		}
-		if(CombatFieldInfo.instance.curZone.IsActiveAtPos(tarSpawnPos)==false)
-			tarSpawnPos=new Vector2(roleOwner.x,roleOwner.y);
+		Vector2 tarSpawnPos=Skill_GetSummonPos(2);
 		Skill_SpawnRole(502006,20202004,1010,102,new UnityEngine.Vector3(tarSpawnPos.x,tarSpawnPos.y,tarSpawnPos.y),roleOwner.teamType);
 
 		Skill_PlayAudio("SFX/SFX_Enemy_Slime_Jump",false);

@@ -119,13 +119,7 @@ public class SkillListener_SkeletonKing : BaseSkillListener
 
 		for(int i=0;i<createCount;i++)
 		{
-			Vector2 tarSpawnPos=new Vector2(roleOwner.x,roleOwner.y)+new Vector2(UnityEngine.Random.Range(-2,2),UnityEngine.Random.Range(-2,2));
-			for(int retry=0;retry<5 && CombatFieldInfo.instance.curZone.IsActiveAtPos(tarSpawnPos)==false;retry++)
-			{
-				tarSpawnPos=new Vector2(roleOwner.x,roleOwner.y)+new Vector2(UnityEngine.Random.Range(-2,2),UnityEngine.Random.Range(-2,2));
-			}
-			if(CombatFieldInfo.instance.curZone.IsActiveAtPos(tarSpawnPos)==false)
-				tarSpawnPos=new Vector2(roleOwner.x,roleOwner.y);
+			Vector2 tarSpawnPos=Skill_GetSummonPos(2);
 
 			//随机出怪名字
 			int nameID=501001;

@@ -449,6 +449,21 @@ public class BaseSkillListener : MonoBehaviour
         return finalDir;
     }
 
+    /// <summary>
+    /// 召唤点: 主人周围range格内的有效位置, 试五次, 都不行就用主人的位置
+    /// </summary>
+    public Vector2 Skill_GetSummonPos(int range)
+    {
+        Vector2 pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-range, range), UnityEngine.Random.Range(-range, range));
+        for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(pos); retry++)
+        {
+            pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-range, range), UnityEngine.Random.Range(-range, range));
+        }
+        if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(pos))
+            pos = new Vector2(roleOwner.x, roleOwner.y);
+        return pos;
+    }
+
     public CombatRole Skill_SpawnRole(int roleId, int aiId, int attrId, int missionId, Vector3 pos, EnumDefine.ENUM_TeamType team, Vector2[] lootList = null)
     {
         CombatRole role = CombatFieldUtils.CreateCombatRole(roleId, aiId, attrId, missionId, pos, team, lootList);

@@ -87,12 +87,7 @@ public class SkillListener_Gorilla : BaseSkillListener {
 		int count = 6 - summonRoleList.Count;
 		if(count > 2) count = 2;
 		for(int i = 0; i < count; i++){
-			Vector2 spawnPoisition = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-			for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPoisition); retry++){
-				spawnPoisition = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-			}
-			if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPoisition))
-				spawnPoisition = new Vector2(roleOwner.x, roleOwner.y);
+			Vector2 spawnPoisition = Skill_GetSummonPos(2);
 			int monsterID = 502002;
 			int aiSetID = 20202002;
 			int skillID = 1005;

@@ -132,13 +132,7 @@ public class SkillListener_SkeletonKing_Elite : BaseSkillListener {
         }
         for (int i = 0; i < count; i++)
         {
-            Vector2 pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(pos); retry++)
-            {
-                pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-            }
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(pos))
-                pos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 pos = Skill_GetSummonPos(2);
 
             int roleId = 501001;
             int projId = 20201001;

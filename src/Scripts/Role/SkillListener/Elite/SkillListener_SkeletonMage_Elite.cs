@@ -25,13 +25,7 @@ public class SkillListener_SkeletonMage_Elite : BaseSkillListener {
 
     public void OnHit_Mage_Attack2()
     {
-        Vector2 pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-        for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(pos); retry++)
-        {
-            pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-        }
-        if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(pos))
-            pos = new Vector2(roleOwner.x, roleOwner.y);
+        Vector2 pos = Skill_GetSummonPos(2);
 
         CombatRole summon = Skill_SpawnRole(502006, 20202004, 1010, 102, new Vector3(pos.x, pos.y, pos.y), roleOwner.teamType);
 		Skill_PlayAudio("SFX/SFX_Enemy_Slime_Jump");

@@ -132,13 +132,7 @@ public class SkillListener_Slime : BaseSkillListener {
 
         if (summonRoleList.Count < 8)
         {
-            Vector2 pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(pos); retry++)
-            {
-                pos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-2, 2), Random.Range(-2, 2));
-            }
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(pos))
-                pos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 pos = Skill_GetSummonPos(2);
 
             int roleId = 503001;
             int projId = 20203001;

@@ -54,13 +54,7 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
             int roleCsvID = 502006;
             int weaponCsvID = 20202004;
             int aiCsvID = 1010;
-            Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos); retry++)
-            {
-                spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            }
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
-                spawnPos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 spawnPos = Skill_GetSummonPos(4);
             CombatRole newRole = Skill_SpawnRole(roleCsvID, weaponCsvID, aiCsvID, 102, new Vector3(spawnPos.x, spawnPos.y, spawnPos.y), roleOwner.teamType);
             newRole.Event_OnDie += OnSummonedRoleDie;
             summonRoleList.Add(newRole);
@@ -128,13 +122,7 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
         }
         for (int i = 0; i < maxCount; i++)
         {
-            Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos); retry++)
-            {
-                spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            }
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
-                spawnPos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 spawnPos = Skill_GetSummonPos(4);
             int roleCsvID = 502005;
             int weaponCsvID = 20202005;
             int aiCsvID = 1010;
@@ -191,13 +179,7 @@ public class SkillListener_Stuff_Elite : BaseSkillListener
         }
         for (int i = 0; i < maxCount; i++)
         {
-            Vector2 spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos); retry++)
-            {
-                spawnPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(Random.Range(-4, 4), Random.Range(-4, 4));
-            }
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(spawnPos))
-                spawnPos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 spawnPos = Skill_GetSummonPos(4);
             int roleCsvID = 502005;
             int weaponCsvID = 20202005;
             int aiCsvID = 1010;

@@ -64,11 +64,7 @@ public class SkillListener_Vampire : BaseSkillListener
             leftCount = 5;
         int selfIdx = UnityEngine.Random.Range(0, leftCount);
         for (int i = 0; i < leftCount; ++i) {
-            Vector2 targetPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-5, 5), UnityEngine.Random.Range(-5, 5));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos); retry++) 
-                targetPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-5, 5), UnityEngine.Random.Range(-5, 5));
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos))
-                targetPos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 targetPos = Skill_GetSummonPos(5);
             int roleDataID = 502001;
             int actorID = 20202001;
             int weaponID = 1007;

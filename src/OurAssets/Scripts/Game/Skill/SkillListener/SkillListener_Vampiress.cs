@@ -25,11 +25,7 @@ public class SkillListener_Vampiress: BaseSkillListener
         if (leftCount > 1)
             leftCount = 1;
         for (int i = 0; i < leftCount; ++i) {
-            Vector2 targetPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-2, 2), UnityEngine.Random.Range(-2, 2));
-            for (int retry = 0; retry < 5 && !CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos); retry++)
-                targetPos = new Vector2(roleOwner.x, roleOwner.y) + new Vector2(UnityEngine.Random.Range(-2, 2), UnityEngine.Random.Range(-2, 2));
-            if (!CombatFieldInfo.instance.curZone.IsActiveAtPos(targetPos))
-                targetPos = new Vector2(roleOwner.x, roleOwner.y);
+            Vector2 targetPos = Skill_GetSummonPos(2);
             int roleDataID = 502001;
             int actorID = 20202001;
             int weaponID = 1007;
