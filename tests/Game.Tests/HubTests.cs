@@ -55,9 +55,9 @@ public class HubTests : IDisposable
 		// the time server, as the content server names it (the storage host's folder on this machine)
 		string server = Path.Combine(Path.GetTempPath(), "HubTests_" + Environment.ProcessId);
 		Directory.CreateDirectory(server);
-		File.WriteAllText(Path.Combine(server, "ReleasetimeServer.txt"), "http://storage.example/time.txt");
+		File.WriteAllText(Path.Combine(server, "ReleasetimeServer.txt"), "https://storage.example/time.txt");
 		File.WriteAllText(Path.Combine(server, "time.txt"), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString());
-		StandInSettings.Set("WWW.Map", "http://storage.example/=" + server);
+		StandInSettings.Set("WWW.Map", "https://storage.example/=" + server);
 		try
 		{
 			ActiveObject_DailyGift gift = null;

@@ -9,7 +9,7 @@ using ICSharpCode.SharpZipLib.Zip;
 
 public class HotUpdate_AliYun : MonoBehaviour
 {
-    public static string addressPrefix = "http://storage.example/";
+    public static string addressPrefix = "https://storage.example/";
     private Dictionary<int, string> downloadUrlDic = new Dictionary<int, string>();
     public bool isLoadExcelData;
     public bool isLoadLevelData;

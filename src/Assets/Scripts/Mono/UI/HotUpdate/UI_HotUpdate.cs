@@ -26,7 +26,7 @@ public class UI_HotUpdate : MonoBehaviour
 		GameObject hotUpdateObj = new GameObject("HotUpdate_AliYun");
 		hotUpdate = hotUpdateObj.AddComponent<HotUpdate_AliYun> ();
 		
-		HotUpdate_AliYun.addressPrefix = "http://storage.example/" + (isTest ? "Dev/" : "Release");
+		HotUpdate_AliYun.addressPrefix = "https://storage.example/" + (isTest ? "Dev/" : "Release");
 
 		currentStepText.text = StaticDataManager.languageLib.GetLanaguage("uiText_hotupdate_loadingVerTxt");
 		
