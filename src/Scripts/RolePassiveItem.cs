@@ -53,7 +53,7 @@ public class RolePassiveItem
                     break;
                 case EnumDefine.ENUM_RolePassiveTriggerType.E_OnGetSoul:
                     if(roleOwner is CombatRole_Player) {
-                        ((CombatRole_Player)roleOwner).Event_CombatRolePlayer_OnAdjustGold += OnPassiveTriggered_GetSoul;
+                        ((CombatRole_Player)roleOwner).Event_CombatRolePlayer_OnAdjustSoul += OnPassiveTriggered_GetSoul;
                     }
                     break;
             }
@@ -102,7 +102,7 @@ public class RolePassiveItem
                     break;
                 case EnumDefine.ENUM_RolePassiveTriggerType.E_OnGetSoul:
                     if(roleOwner is CombatRole_Player) {
-                        ((CombatRole_Player)roleOwner).Event_CombatRolePlayer_OnAdjustGold -= OnPassiveTriggered_GetSoul;
+                        ((CombatRole_Player)roleOwner).Event_CombatRolePlayer_OnAdjustSoul -= OnPassiveTriggered_GetSoul;
                     }
                     break;
             }
