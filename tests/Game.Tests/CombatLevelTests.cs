@@ -50,6 +50,14 @@ public class CombatLevelTests
 			Assert.True(goblin.roleAttr.curHP < hp);
 			Assert.False(arrow.isAlive);	// the arrow ends on its hit
 
+			// an arrow whose shooter is unknown still deals the extra damage a passive put on it
+			hp = goblin.roleAttr.curHP;
+			BaseProjectile stray = CombatFieldUtils.SpawnProjectile(StaticDataManager.projectileLib.GetProjectileById(4001), level.player.teamType, 0, 1f, 1f, false, false, Vector3.zero, Vector3.right, 0f, 1f);
+			stray.photonView.RPC("SetExtra", PhotonTargets.All, DMGResult.ENUM_DMG_Type.E_Fire, 10f, Config.BUFF_REVIVEDEBUFF, 1, "Effects/Buff/Effect_Heal01");
+			level.Frames(31);
+			((ProjectileSkillListener_Arrow_Hitfly)stray.modelManager.skillListener).OnHit();
+			Assert.True(goblin.roleAttr.curHP < hp - 1);
+
 			// ProjectileLib 4002 flies on a curve
 			level.player.modelManager.skillListener.Skill_CreateProjectile(1f, 4002);
 			BaseProjectile fireBall = Object.FindObjectsOfType<BaseProjectile_Curve>().Single();

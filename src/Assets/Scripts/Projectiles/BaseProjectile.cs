@@ -263,7 +263,7 @@ public class BaseProjectile : Photon.MonoBehaviour
                 {
                     DMGResult dmgResult = DamageCalculator.CalculateDMG(this, hitRoles[i], extraDamageList[j].extraSkillAdjust * skillAdjust, isCrit);
                     dmgResult.damageType = extraDamageList[j].dmgType;
-                    hitRoles[i].photonView.RPC("TakeDamageOnlyNetwork", PhotonTargets.All, roleOwner.photonView.viewID, dmgResult.damageValue, dmgResult.hitType, dmgResult.damageType, isMovingRight ? new Vector2(1, 0) : new Vector2(-1, 0));
+                    hitRoles[i].photonView.RPC("TakeDamageOnlyNetwork", PhotonTargets.All, roleOwner == null ? 0 : roleOwner.photonView.viewID, dmgResult.damageValue, dmgResult.hitType, dmgResult.damageType, isMovingRight ? new Vector2(1, 0) : new Vector2(-1, 0));
                     if(hitRoles[i] != null && !hitRoles[i].isDie)
                     {
                         int _addBuff = extraDamageList[j].buffId;
