@@ -271,6 +271,11 @@ public class CombatTests
 			Assert.Empty(chief.buffManager.buffList);
 			Assert.Equal(chiefAttr.maxHP, chief.roleAttr.curMaxHP);
 			Assert.Equal(chiefAttr.maxHP, chief.roleAttr.curHP);
+
+			// a role given full debuff resistance shrugs it off
+			chief.AdjustAttrNetwork(EnumDefine.ENUM_CombatFieldAttrType.E_DebuffResist, 100f, EnumDefine.ENUM_AttrChangeSource.E_Equip);
+			CombatFieldUtils.AddBuff(chief, chief, REVIVE_DEBUFF, 20);
+			Assert.Empty(chief.buffManager.buffList);
 		}
 	}
 

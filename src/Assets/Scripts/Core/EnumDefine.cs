@@ -129,7 +129,10 @@ namespace EnumDefine
 		E_Crit,
 		E_CritBonus,
 		E_MoveSpeed,
-		E_Cooldown
+		E_Cooldown,
+		E_ATKSpeed,
+		E_Blood,
+		E_DebuffResist
 	}
 
 	public enum ENUM_AttrChangeSource

@@ -130,6 +130,18 @@ public class Attribution
 		case ENUM_CombatFieldAttrType.E_Cooldown:
 			cooldown.AdjustValue(v);
 			break;
+		case ENUM_CombatFieldAttrType.E_ATKSpeed:
+			atkSpeed.AdjustValue(v);
+			if(Event_OnATKSpeedChanged != null){
+				Event_OnATKSpeedChanged(atkSpeed.current);
+			}
+			break;
+		case ENUM_CombatFieldAttrType.E_Blood:
+			blood.AdjustValue(v);
+			break;
+		case ENUM_CombatFieldAttrType.E_DebuffResist:
+			debuffResist.AdjustValue(v);
+			break;
 		}
 	}
 
